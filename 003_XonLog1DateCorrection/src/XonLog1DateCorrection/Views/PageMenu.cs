@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace Lanvalor.SS2_Win.DateCorrection.Views
+{
+    public class PageMenu : Page
+    {
+        public PageMenu()
+        {
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using System;
+
+using Lanvalor.SS2_Win.Common;
+
+namespace Lanvalor.SS2_Win.Models
+{
+  /// <summary>
+  /// MP4の操作に関する定義及びユーティリティメソッドを提供します。
+  /// </summary>
+  public static class Mp4Util
+  {
+    private const UInt32 AtomType_FileType = 0x70797466; // 'f' 't' 'y' 'p' (リトルエンディアンで読込)
+    private const UInt32 AtomType_MediaData = 0x7461646D; // 'm' 'd' 'a' 't' (リトルエンディアンで読込)
+    private const UInt32 AtomType_Movie = 0x766F6F6D; // 'm' 'o' 'o' 'v' (リトルエンディアンで読込)
+    private const UInt32 AtomType_MovieHeader = 0x6468766D; // 'm' 'v' 'h' 'd' (リトルエンディアンで読込)
+
+    private static UInt32 ReadUInt32BE(System.IO.BinaryReader reader)
+    {
+      var bytes = reader.ReadBytes(4);
+      if(bytes.Length != 4) {
+        throw new System.IO.EndOfStreamException();
+      }
+      return ((UInt32)bytes[0] << 24) | ((UInt32)bytes[1] << 16) | ((UInt32)bytes[2] << 8) | ((UInt32)bytes[3]);
+    }
+
+    private static void SeekToAtom(System.IO.BinaryReader reader, UInt32 atomtype)
+    {
+      while(true) {
+        var headsize = 8;
+        var chunksize = (long)ReadUInt32BE(reader);
+        var type = reader.ReadUInt32();
+        if(chunksize == 0x1) {
+          chunksize = ((long)ReadUInt32BE(reader) << 32) | ReadUInt32BE(reader);
+          headsize = 16;
+        }
+        if(type == atomtype) {
+          break;
+        }
+        else if(chunksize == 0x0) {
+          throw new System.IO.EndOfStreamException();
+        }
+        reader.BaseStream.Seek(chunksize - headsize, System.IO.SeekOrigin.Current);
+      }
+    }
+
+    /// <summary>
+    /// ファイルよりコンテナに記載された作成日時を取得します。
+    /// </summary>
+    /// <param name="filepath">ファイルのパス。</param>
+    /// <returns>コンテナに記載された作成日時。</returns>
+    public static DateTime GetCreationTime(string filepath)
+    {
+      #region [Trace]
+      LogUtil.LogVerbose<object>(typeof(Mp4Util), @"FilePath={FilePath}", filepath, @"GetCreationTime");
+      #endregion
+
+      try {
+        using(var fs = System.IO.File.Open(filepath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read)) {
+          using(var reader = new System.IO.BinaryReader(fs)) {
+            SeekToAtom(reader, AtomType_Movie);
+            SeekToAtom(reader, AtomType_MovieHeader);
+            var bytes = reader.ReadBytes(4);
+            if(bytes.Length != 4) {
+              throw new System.IO.EndOfStreamException();
+            }
+            var creationData = ReadUInt32BE(reader);
+            var creationTime = new DateTime(1904, 1, 1, 0, 0, 0, 0, DateTimeKind.Utc).AddSeconds((double)creationData);
+            return creationTime;
+          }
+        }
+      }
+      catch(Exception e) {
+        LogUtil.LogError(typeof(Mp4Util), e, @"An error occurred in file reading.", @"GetCreationTime");
+        throw;
+      }
+    }
+  }
+}
