@@ -593,7 +593,8 @@ namespace Lanvalor.SS2_Win.Gps
                 //海里/毎時（knot）変換
                 return 1.852 * value;
             else
-                return value;
+                //海里/毎時（knot）→ マイル/毎時変換
+                return 1.852 / 1.609344 * value;
         }
 
         public double ConvAltitudeValue(double value, string altitudeUnit)

@@ -118,7 +118,7 @@ namespace Lanvalor.SS2_Win.Gps
             get
             {
                 if (_altitude == null) return 0;//Null値も0
-                return _altitude.Value;
+                return _GpsMode_ref.ConvAltitudeValue(_altitude.Value, _altitudeUnit);
             }
         }
 

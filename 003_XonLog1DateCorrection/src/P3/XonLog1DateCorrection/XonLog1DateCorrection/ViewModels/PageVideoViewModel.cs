@@ -1,7 +1,7 @@
 using Lanvalor.SS2_Win.Common;
 using Lanvalor.SS2_Win.DateCorrection.Models;
 using Lanvalor.SS2_Win.DateCorrection.Properties;
-using Lanvalor.SS2_Win.DateCorrection.Settings;
+using Lanvalor.SS2_Win.Sensor.Settings;
 using Lanvalor.SS2_Win.DateCorrection.Views;
 using Microsoft.Win32;
 using Reactive.Bindings;

@@ -1,5 +1,5 @@
 using Lanvalor.SS2_Win.Common;
-using Lanvalor.SS2_Win.DateCorrection.Settings;
+using Lanvalor.SS2_Win.Sensor.Settings;
 using Lanvalor.SS2_Win.DateCorrection.Views;
 using Microsoft.Win32;
 using Reactive.Bindings;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
 
-namespace Lanvalor.SS2_Win.DateCorrection.Settings
+namespace Lanvalor.SS2_Win.Sensor.Settings
 {
     [DataContract]
     public class UtilitySetting
