@@ -242,7 +242,7 @@ namespace Lanvalor.SS2_Win.Utility.ViewModels
             //delay 1秒
             await Task.Delay(1000);
 
-            if (deviceModel.LastErrorCode == ERROR_CODE.OK || deviceModel.LastErrorCode == ERROR_CODE.ERR_OUT_OF_TIME)
+            if (deviceModel.LastErrorCode == ERROR_CODE.NO_ERR || deviceModel.LastErrorCode == ERROR_CODE.ERR_OUT_OF_TIME)
             {
                 int sucessfilecount = deviceModel.SuccessFileCount;
                 int timeerrorfilecount = deviceModel.ErrTimeFileCount;

@@ -43,6 +43,7 @@ namespace Lanvalor.SS2_Win.Utility.Views
 
             this.ViewModel.EventShowProgressBar += (object sender, EventArgs arg) => {
                 ProgressBarBox.IsOpen = true;
+                ProgressBarBox_Message.Text = ((MessageEventArgs)arg).message;
                 ProgressBarBox.Focus();
             };
             this.ViewModel.EventCloseProgressBar += (object sender, EventArgs arg) => {

@@ -1,5 +1,3 @@
-using Lanvalor.SS2_Win.Utility.Models.Data;
-using Lanvalor.SS2_Win.Utility.Models.Repositories;
 using Microsoft.Win32;
 using Reactive.Bindings;
 using System;

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace Lanvalor.SS2_Win.Utility.Views
+{
+    public partial class OptionDialog : UserControl
+    {
+        public OptionDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}
