@@ -9,5 +9,10 @@ namespace Lanvalor.SS2_Win.DateCorrection.Views
     /// </summary>
     public partial class Menu : Page
     {
+        public Menu()
+        {
+            DataContext = new ViewModels.PageMenuViewModel();
+            InitializeComponent();
+        }
     }
 }

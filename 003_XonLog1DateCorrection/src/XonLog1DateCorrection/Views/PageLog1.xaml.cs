@@ -11,6 +11,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.Views
     {
         public PageLog1()
         {
+            DataContext = new ViewModels.PageLog1ViewModel();
             InitializeComponent();
         }
 

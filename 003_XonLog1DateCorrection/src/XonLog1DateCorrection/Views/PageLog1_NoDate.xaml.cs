@@ -12,6 +12,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.Views
 
         public PageLog1_NoDate()
         {
+            DataContext = new ViewModels.PageLog1_NoDateViewModel();
             InitializeComponent();
         }
 

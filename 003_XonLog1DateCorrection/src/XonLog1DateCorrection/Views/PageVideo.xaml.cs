@@ -11,6 +11,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.Views
     {
         public PageVideo()
         {
+            DataContext = new ViewModels.PageVideoViewModel();
             InitializeComponent();
         }
     }

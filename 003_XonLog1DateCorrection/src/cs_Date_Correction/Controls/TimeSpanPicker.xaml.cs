@@ -133,6 +133,8 @@ namespace Lanvalor.SS2_Win.DateCorrection.Controls
 					_InThis.Seconds = "00";
 				}
 			}
+			// 入力された時刻をValue (バインド先) へ反映する
+			_InThis.Value = _InThis.Value;
 		}
 
 	}

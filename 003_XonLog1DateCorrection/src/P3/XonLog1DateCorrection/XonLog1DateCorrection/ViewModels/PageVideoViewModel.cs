@@ -3,6 +3,7 @@ using Lanvalor.SS2_Win.DateCorrection.Models;
 using Lanvalor.SS2_Win.DateCorrection.Properties;
 using Lanvalor.SS2_Win.Sensor.Settings;
 using Lanvalor.SS2_Win.DateCorrection.Views;
+using Lanvalor.SS2_Win.Models;
 using Microsoft.Win32;
 using Reactive.Bindings;
 using System;
@@ -246,37 +247,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
         /// <param name="control"></param>
         private bool _BackupFile(string srcfilename, SmallProgressControl control)
         {
-            string backdir = Path.Combine(Path.GetDirectoryName(srcfilename), "back");
-            string backfile = Path.GetFileName(srcfilename);
-            string backfilename = Path.Combine(backdir, backfile);
-
-            bool rtv = false;
-            if (File.Exists(backfilename))
-            {
-                return rtv;
-            }
-            if (!Directory.Exists(backdir))
-                Directory.CreateDirectory(backdir);
-            try
-            {
-                FileUtil.FileCopyEx(srcfilename, backfilename, 
-                    (x) => { control.SetProgressValue2(x); }, control.cts);
-                rtv = true;
-                return rtv;
-            }
-            catch ( OperationCanceledException e )
-            {
-                throw e;
-            }
-            catch (Exception e)
-            {
-                throw e;
-            }
-            finally
-            {
-                if (rtv == false && File.Exists(backfilename))
-                    File.Delete(backfilename);
-            }
+            return FileUtil.BackupFile(srcfilename, control);
         }
         /// <param name="srcfilename"></param>
         /// <param name="RelativeTime"></param>
@@ -289,9 +260,9 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
             try
             {
                 _BackupFile(srcfilename, control);
-                DateTime dt = Mp4Util2.GetCreationTime(srcfilename);
+                DateTime dt = Mp4Util.GetCreationTime(srcfilename);
                 dt += RelativeTime;
-                Mp4Util2.SetCreationTime(srcfilename, dt);
+                Mp4Util.SetCreationTime(srcfilename, dt);
                 return true;
             }
             catch (IOException e)
@@ -398,8 +369,8 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
                     string backfilename = Path.Combine(backdir, backfile);
                     if (File.Exists(backfilename))
                     {
-                        DateTime dt = Mp4Util2.GetCreationTime(backfilename);
-                        Mp4Util2.SetCreationTime(srcFilename, dt);
+                        DateTime dt = Mp4Util.GetCreationTime(backfilename);
+                        Mp4Util.SetCreationTime(srcFilename, dt);
                     }
                 }
             });

@@ -43,6 +43,17 @@ namespace Lanvalor.SS2_Win.Models
       }
     }
 
+    // moov/mvhd の作成日時 (バージョン・フラグの4バイトの後) へ移動します。
+    private static void SeekToCreationTime(System.IO.BinaryReader reader)
+    {
+      SeekToAtom(reader, AtomType_Movie);
+      SeekToAtom(reader, AtomType_MovieHeader);
+      var bytes = reader.ReadBytes(4);
+      if(bytes.Length != 4) {
+        throw new System.IO.EndOfStreamException();
+      }
+    }
+
     /// <summary>
     /// ファイルよりコンテナに記載された作成日時を取得します。
     /// </summary>
@@ -57,12 +68,7 @@ namespace Lanvalor.SS2_Win.Models
       try {
         using(var fs = System.IO.File.Open(filepath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read)) {
           using(var reader = new System.IO.BinaryReader(fs)) {
-            SeekToAtom(reader, AtomType_Movie);
-            SeekToAtom(reader, AtomType_MovieHeader);
-            var bytes = reader.ReadBytes(4);
-            if(bytes.Length != 4) {
-              throw new System.IO.EndOfStreamException();
-            }
+            SeekToCreationTime(reader);
             var creationData = ReadUInt32BE(reader);
             var creationTime = new DateTime(1904, 1, 1, 0, 0, 0, 0, DateTimeKind.Utc).AddSeconds((double)creationData);
             return creationTime;
@@ -71,6 +77,33 @@ namespace Lanvalor.SS2_Win.Models
       }
       catch(Exception e) {
         LogUtil.LogError(typeof(Mp4Util), e, @"An error occurred in file reading.", @"GetCreationTime");
+        throw;
+      }
+    }
+
+    /// <summary>
+    /// コンテナに記載された作成日時 (GetCreationTimeが読む欄) を書き換えます。
+    /// </summary>
+    /// <param name="filepath">ファイルのパス。</param>
+    /// <param name="creationTime">新しい作成日時。Local以外はUTCとして扱います。</param>
+    public static void SetCreationTime(string filepath, DateTime creationTime)
+    {
+      #region [Trace]
+      LogUtil.LogVerbose<object, DateTime>(typeof(Mp4Util), @"FilePath={FilePath} CreationTime={CreationTime}", filepath, creationTime, @"SetCreationTime");
+      #endregion
+
+      var utc = creationTime.Kind == DateTimeKind.Local ? creationTime.ToUniversalTime() : creationTime;
+      var seconds = (UInt32)(utc - new DateTime(1904, 1, 1, 0, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+      try {
+        using(var fs = System.IO.File.Open(filepath, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read)) {
+          using(var reader = new System.IO.BinaryReader(fs)) {
+            SeekToCreationTime(reader);
+            fs.Write(new[] { (byte)(seconds >> 24), (byte)(seconds >> 16), (byte)(seconds >> 8), (byte)seconds }, 0, 4);
+          }
+        }
+      }
+      catch(Exception e) {
+        LogUtil.LogError(typeof(Mp4Util), e, @"An error occurred in file writing.", @"SetCreationTime");
         throw;
       }
     }
