@@ -175,7 +175,7 @@ namespace Lanvalor.SS2_Win.ViewModels
             this.SensorOptionCommand.Subscribe(_ => OnSensorOptionCommand()).AttachTo(this);
             this.SetTitleCommand = new AsyncReactiveCommand().AttachTo(this);
             this.SetTitleCommand.Subscribe(_ => OnSetTitleCommand()).AttachTo(this);
-            this.StartCommand = new[]
+            this.StartCommand = new IObservable<bool>[]
                 {
                     _isSeekAvailable,
                     CanStart,
@@ -185,7 +185,7 @@ namespace Lanvalor.SS2_Win.ViewModels
                 .ToAsyncReactiveCommand()
                 .AttachTo(this);
             this.StartCommand.Subscribe(_ => OnStartCommand()).AttachTo(this);
-            this.PauseCommand = new[]
+            this.PauseCommand = new IObservable<bool>[]
                 {
                     _isSeekAvailable,
                     CanPause,
@@ -577,8 +577,8 @@ namespace Lanvalor.SS2_Win.ViewModels
                 vm.AccelerationDeviceIndex.Value = this.OverlayData.AccelerationDeviceIndex.Value;
                 vm.GlevelDeviceIndex.Value = this.OverlayData.GlevelDeviceIndex.Value;
 
-                vm.IsSISpeedUnit.Value = sd.Gps.SpeedUnitMode == Gps.GpsModel.GPS_SPEED_UNIT.GPS_SPEED_UNIT_KMH;
-                vm.IsSIAltitudeUnit.Value = sd.Gps.AltitudeUnitMode == Gps.GpsModel.GPS_ALTITUDE_UNIT.GPS_ALTITUDE_UNIT_M;
+                vm.IsSISpeedUnit.Value = sd.Gps.SpeedUnitMode == Gps.GpsModel.GPS_SPEED_UNIT.KIROMETER_HOUR;
+                vm.IsSIAltitudeUnit.Value = sd.Gps.AltitudeUnitMode == Gps.GpsModel.GPS_ALTITUDE_UNIT.METER;
                 vm.UseGyroPeakColor.Value = sd.UsePeakGyro;
                 vm.UseAccelerationPeakColor.Value = sd.UsePeakAcceleration;
                 vm.UseGlevelPeakColor.Value = sd.UsePeakGlevel;
@@ -625,8 +625,8 @@ namespace Lanvalor.SS2_Win.ViewModels
                 this.OverlayData.GyroDeviceIndex.Value = vm.GyroDeviceIndex.Value;
                 this.OverlayData.AccelerationDeviceIndex.Value = vm.AccelerationDeviceIndex.Value;
                 this.OverlayData.GlevelDeviceIndex.Value = vm.GlevelDeviceIndex.Value;
-                sd.Gps.SpeedUnitMode = vm.IsSISpeedUnit.Value ? Gps.GpsModel.GPS_SPEED_UNIT.GPS_SPEED_UNIT_KMH : Gps.GpsModel.GPS_SPEED_UNIT.GPS_SPEED_UNIT_MH;
-                sd.Gps.AltitudeUnitMode = vm.IsSIAltitudeUnit.Value ? Gps.GpsModel.GPS_ALTITUDE_UNIT.GPS_ALTITUDE_UNIT_M : Gps.GpsModel.GPS_ALTITUDE_UNIT.GPS_ALTITUDE_UNIT_FT;
+                sd.Gps.SpeedUnitMode = vm.IsSISpeedUnit.Value ? Gps.GpsModel.GPS_SPEED_UNIT.KIROMETER_HOUR : Gps.GpsModel.GPS_SPEED_UNIT.MILE_HOUR;
+                sd.Gps.AltitudeUnitMode = vm.IsSIAltitudeUnit.Value ? Gps.GpsModel.GPS_ALTITUDE_UNIT.METER : Gps.GpsModel.GPS_ALTITUDE_UNIT.FEET;
                 sd.UsePeakGyro = vm.UseGyroPeakColor.Value;
                 sd.UsePeakAcceleration = vm.UseAccelerationPeakColor.Value;
                 sd.UsePeakGlevel = vm.UseGlevelPeakColor.Value;
@@ -721,8 +721,8 @@ namespace Lanvalor.SS2_Win.ViewModels
             try
             {
                 this.OverlayData.SaveToProject(proj.Overlay);
-                proj.Overlay.IsSISpeedUnit = sd.Gps.SpeedUnitMode == Gps.GpsModel.GPS_SPEED_UNIT.GPS_SPEED_UNIT_KMH;
-                proj.Overlay.IsSIAltitudeUnit = sd.Gps.AltitudeUnitMode == Gps.GpsModel.GPS_ALTITUDE_UNIT.GPS_ALTITUDE_UNIT_M;
+                proj.Overlay.IsSISpeedUnit = sd.Gps.SpeedUnitMode == Gps.GpsModel.GPS_SPEED_UNIT.KIROMETER_HOUR;
+                proj.Overlay.IsSIAltitudeUnit = sd.Gps.AltitudeUnitMode == Gps.GpsModel.GPS_ALTITUDE_UNIT.METER;
                 proj.Overlay.UseGyroPeakColor = sd.UsePeakGyro;
                 proj.Overlay.UseAccelerationPeakColor = sd.UsePeakAcceleration;
                 proj.Overlay.UseGlevelPeakColor = sd.UsePeakGlevel;

@@ -1,6 +1,5 @@
 using MaterialDesignThemes.Wpf;
 using Lanvalor.SS2_Win.Models;
-using Lanvalor.SS2_Win.Images;
 using Lanvalor.SS2_Win.Properties;
 using Lanvalor.SS2_Win.Sensor;
 using Lanvalor.SS2_Win.Settings;

@@ -148,10 +148,10 @@ namespace Lanvalor.SS2_Win.ViewModels
 
             // GPSデータ取得
             var errorGps = await LoadGpsDataAsync(sensorManager, selectedSources);
-            if (errorGps != GpsModel.GPS_ERROR_CODE.OK)
+            if (errorGps != GpsModel.GPS_ERROR_CODE.Success)
             {
                 this.LogError("LoadGps error. Message={Message}", (object)GpsModel.GetErrorMessage(errorGps), "OnGoNextCommand");
-                if (errorGps == GpsModel.GPS_ERROR_CODE.MISMATCH_DATESPAN)
+                if (errorGps == GpsModel.GPS_ERROR_CODE.MightNotFirst)
                 {
                     // 範囲外以外はネットワーク切断。GPSが無くても大丈夫なので表示しない
                     await owner.ShowMessageDialog(GpsModel.GetErrorMessage(errorGps));
@@ -259,7 +259,7 @@ namespace Lanvalor.SS2_Win.ViewModels
                 {
                     //  GPS読込
                     var errorGps = sensorManager.Gps.LoadGpsFileWithFileNames(project.Gps.FileNames);
-                    if (errorGps != GpsModel.GPS_ERROR_CODE.OK)
+                    if (errorGps != GpsModel.GPS_ERROR_CODE.Success)
                     {
                         await owner.ShowMessageDialog(GpsModel.GetErrorMessage(errorGps));
                         return;
@@ -470,7 +470,7 @@ namespace Lanvalor.SS2_Win.ViewModels
             catch (Exception ex)
             {
                 this.LogError(ex, "Load failed.", "LoadGpsDataAsync");
-                return GpsModel.GPS_ERROR_CODE.ERR_LOAD;
+                return GpsModel.GPS_ERROR_CODE.Exception;
             }
         }
     }

@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Media;
 using Lanvalor.SS2_Win.Common;
 using Lanvalor.SS2_Win.Gps;
-using Lanvalor.SS2_Win.Models.ProjectInfo;
+using static Lanvalor.SS2_Win.Models.ProjectInfo;
 using Lanvalor.SS2_Win.Sensor;
 using Reactive.Bindings;
 

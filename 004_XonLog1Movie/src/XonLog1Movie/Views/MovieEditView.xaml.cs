@@ -146,11 +146,11 @@ namespace Lanvalor.SS2_Win.Views
 
             // 速度・高度単位
             data.Gps.SpeedUnitMode = project.Overlay.IsSISpeedUnit
-                ? GpsModel.GPS_SPEED_UNIT.SI
-                : GpsModel.GPS_SPEED_UNIT.AVIATION;
+                ? GpsModel.GPS_SPEED_UNIT.KIROMETER_HOUR
+                : GpsModel.GPS_SPEED_UNIT.MILE_HOUR;
             data.Gps.AltitudeUnitMode = project.Overlay.IsSIAltitudeUnit
-                ? GpsModel.GPS_ALTITUDE_UNIT.SI
-                : GpsModel.GPS_ALTITUDE_UNIT.AVIATION;
+                ? GpsModel.GPS_ALTITUDE_UNIT.METER
+                : GpsModel.GPS_ALTITUDE_UNIT.FEET;
 
             // 速度・加速度・姿勢ピークのしきい値
             data.UsePeakGyro = project.Overlay.UseGyroPeakColor;

@@ -7,7 +7,6 @@ using MaterialDesignThemes.Wpf;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using System;
-using Lanvalor.SS2_Win.ViewModels.Menus;
 using Lanvalor.SS2_Win.Common;
 using OxyPlot;
 

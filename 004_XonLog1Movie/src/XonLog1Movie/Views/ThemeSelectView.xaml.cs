@@ -1,0 +1,21 @@
+using Lanvalor.SS2_Win.Controls;
+using Lanvalor.SS2_Win.ViewModels;
+
+namespace Lanvalor.SS2_Win.Views
+{
+    public partial class ThemeSelectView : SlideViewBase
+    {
+        public ThemeSelectViewModel ViewModel { get; } = new ThemeSelectViewModel();
+
+        public ThemeSelectView()
+        {
+            InitializeComponent();
+        }
+
+        protected override void OnParentViewModelChanged(object model)
+        {
+            base.OnParentViewModelChanged(model);
+            ViewModel.ParentViewModel.Value = model as MainWindowViewModel;
+        }
+    }
+}
