@@ -125,6 +125,20 @@ namespace XonLog1.Tests.Sensor
         }
 
         [Fact]
+        public void SearchStartTimeOffset_AlignsTheDataStartWithThePosition()
+        {
+            // calibration "data starts here": a device switched on 5 s into the movie, the user points at 4 s
+            SensorFiles.Write(_sensorFolder, SerialB, "B-name", MovieStart.AddSeconds(5), 100, 300, k => SensorFiles.Values(0, 0, 1, 30 + k, 1000, 0));
+            var manager = NewManager();
+            Assert.Equal(SensorDataManager.ERROR_CODE.OK, manager.CreateSensorDataLineAll(_sensorFolder));
+
+            var offset = manager.SearchStartTimeOffset(0, TimeSpan.FromSeconds(4));
+            Assert.Equal(TimeSpan.FromSeconds(-1), offset);
+            manager.SetStartTimeOffset(0, offset);
+            Assert.Equal(30.0, manager.GetNearestTimecodeData(0, TimeSpan.FromSeconds(4)).Temperature, 3);
+        }
+
+        [Fact]
         public void Loading_ReportsMissingFolderMissingFilesAndAnotherSamplingRate()
         {
             var manager = NewManager();
