@@ -25,5 +25,14 @@ namespace MaterialDesignThemes.Wpf.Transitions
             CommandBindings.Add(new CommandBinding(MoveNextCommand, (s, e) => SelectedIndex = System.Math.Min(SelectedIndex + 1, Items.Count - 1)));
             CommandBindings.Add(new CommandBinding(MovePreviousCommand, (s, e) => SelectedIndex = System.Math.Max(SelectedIndex - 1, 0)));
         }
+
+        protected override void OnItemsChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            base.OnItemsChanged(e);
+            if (SelectedIndex < 0 && Items.Count > 0)
+            {
+                SelectedIndex = 0;
+            }
+        }
     }
 }
