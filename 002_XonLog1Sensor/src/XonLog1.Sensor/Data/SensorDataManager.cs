@@ -19,11 +19,11 @@ namespace Lanvalor.SS2_Win.Sensor
     public class SensorDataManager : ILogEnabled
     {
         public static string DATAFILE_EXT = "*.txt";
-        public static string DATAFILE_VERSION = "XONLOG1X";
-        public static string DATAFILE_VERSION_VER0 = "XONLOG10";     // 軸の正規化前の形式
+        const string DATAFILE_VERSION = "XONLOG1X";
+        const string DATAFILE_VERSION_VER0 = "XONLOG10";     // 軸の正規化前の形式
 
-        static double PEAK_GYRO_THRESHOLD_DEFAULT = 45.0;       // [deg]
-        static double PEAK_GLEVEL_THRESHOLD_DEFAULT = 1.5;      // [G]
+        const double PEAK_GYRO_THRESHOLD_DEFAULT = 45.0;        // [deg]
+        const double PEAK_GLEVEL_THRESHOLD_DEFAULT = 1.5;       // [G]
 
         public enum ERROR_CODE
         {
