@@ -53,7 +53,6 @@ namespace OxyPlot.Wpf
         public double AbsoluteMinimum { get { return InternalAxis.AbsoluteMinimum; } set { InternalAxis.AbsoluteMinimum = value; } }
         public double AbsoluteMaximum { get { return InternalAxis.AbsoluteMaximum; } set { InternalAxis.AbsoluteMaximum = value; } }
         public double MinimumRange { get { return InternalAxis.MinimumRange; } set { InternalAxis.MinimumRange = value; } }
-        public bool IsAxisVisible { get { return InternalAxis.IsAxisVisible; } set { InternalAxis.IsAxisVisible = value; } }
         public string StringFormat { get { return InternalAxis.StringFormat; } set { InternalAxis.StringFormat = value; } }
     }
 
@@ -62,14 +61,6 @@ namespace OxyPlot.Wpf
         public TimeSpanAxis()
         {
             InternalAxis = new OxyPlot.Axes.TimeSpanAxis();
-        }
-    }
-
-    public class LinearAxis : Axis
-    {
-        public LinearAxis()
-        {
-            InternalAxis = new OxyPlot.Axes.LinearAxis();
         }
     }
 
