@@ -63,6 +63,7 @@ namespace XonLog1.Tests.Sensor
             Assert.Equal(20 * 1.852, at10.Speed, 3);
             Assert.Equal(110.0, at10.Altitude, 3);
             Assert.Equal(10, manager.Gps.GetRoutePositionNo(TimeSpan.FromSeconds(10)));
+            Assert.Equal(100.0, manager.Gps.GetNearestTimecodeData(TimeSpan.Zero).Altitude, 3);
 
             manager.Gps.SpeedUnitMode = GpsModel.GPS_SPEED_UNIT.MILE_HOUR;
             manager.Gps.AltitudeUnitMode = GpsModel.GPS_ALTITUDE_UNIT.FEET;

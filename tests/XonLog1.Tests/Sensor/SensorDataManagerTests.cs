@@ -125,6 +125,18 @@ namespace XonLog1.Tests.Sensor
         }
 
         [Fact]
+        public void LoadFile_PlacesARedatedFileByItsName()
+        {
+            // written 17 min 33 s early, then renamed by the Log-1 page's shift: the info line keeps the old start
+            string written = SensorFiles.Write(_sensorFolder, SerialB, "B-name", MovieStart.AddSeconds(-1053), 100, 600, k => SensorFiles.Values(0, 0, 1, k, 1000, 0));
+            File.Move(written, Path.Combine(Path.GetDirectoryName(written), "LOG_" + MovieStart.ToString("yyyyMMddHHmmss") + Path.GetFileName(written).Substring(18)));
+            var manager = NewManager();
+
+            Assert.Equal(SensorDataManager.ERROR_CODE.OK, manager.CreateSensorDataLineAll(_sensorFolder));
+            Assert.Equal(20.0, manager.GetNearestTimecodeData(0, TimeSpan.FromSeconds(2)).Temperature, 3);
+        }
+
+        [Fact]
         public void SearchStartTimeOffset_AlignsTheDataStartWithThePosition()
         {
             // calibration "data starts here": a device switched on 5 s into the movie, the user points at 4 s

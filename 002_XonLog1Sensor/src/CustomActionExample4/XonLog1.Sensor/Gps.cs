@@ -453,7 +453,7 @@ namespace Lanvalor.SS2_Win.Gps
                                             int count = _GD.Count();
                                             for (int i = count - 1; i >= (count - 2); i--)
                                             {
-                                                if (i > 0 && gd._utc == _GD[i]._utc)
+                                                if (i >= 0 && gd._utc == _GD[i]._utc)
                                                 {
                                                     _GD[i] = GGA_Marge(_GD[i], gd);
                                                     break;
@@ -482,7 +482,7 @@ namespace Lanvalor.SS2_Win.Gps
                                             int count = _GD.Count();
                                             for (int i = count - 1; i >= (count - 2); i--)
                                             {
-                                                if (i > 0 && gd._utc == _GD[i]._utc)
+                                                if (i >= 0 && gd._utc == _GD[i]._utc)
                                                 {
                                                     _GD[i] = RMC_Marge(_GD[i], gd);
                                                     break;

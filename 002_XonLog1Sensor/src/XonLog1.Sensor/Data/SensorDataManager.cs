@@ -203,7 +203,7 @@ namespace Lanvalor.SS2_Win.Sensor
                     }
                     bool normalize = header[(int)FILE_HEADER_XSS21000.VERSION] == DATAFILE_VERSION_VER0;
                     string serial = header[(int)FILE_HEADER_XSS21000.DEVICE];
-                    DateTime start = DateTime.Parse(header[(int)FILE_HEADER_XSS21000.STARTDT]);
+                    DateTime start = FileItem.ParseFileName(Path.GetFileName(file), out FileItem item) ? item.stDT : DateTime.Parse(header[(int)FILE_HEADER_XSS21000.STARTDT]);
                     uint delay = uint.Parse(header[(int)FILE_HEADER_XSS21000.DELAYMS]);
                     string name = header.Length > (int)FILE_HEADER_XSS21000.DEVICE_NAME ? header[(int)FILE_HEADER_XSS21000.DEVICE_NAME] : "";
 
