@@ -82,6 +82,26 @@ namespace XonLog1.Tests.Utility
         }
 
         [Fact]
+        public void ReadData_CancelKeepsTheFinishedRecordingsAndNoTempFile()
+        {
+            long start = new DateTimeOffset(RecordedAt).ToUnixTimeSeconds();
+            File.WriteAllLines(_dir.File("long.txt"), new[] { Serial, $"{start} 80 50", $"{start + 3600} 1000 1000" });
+            Environment.SetEnvironmentVariable("SS2API_DEVICE_FILE", _dir.File("long.txt"));
+            var model = Connected();
+            string folder = _dir.File("XonLog1Data");
+            using (var vm = new MainWindowViewModel())
+            {
+                model._vm = vm;
+                vm.ProgressBar_Value.Subscribe(value => { if (value == 60) model.ProgressBar_CancelledCommand(); });
+                Assert.True(model.ReadDataToFileCSV(folder));
+            }
+
+            Assert.Equal(1, model.SuccessFileCount);
+            Assert.True(File.Exists(Path.Combine(folder, "20260501", "LOG_20260501100000_00000004_" + Serial + ".txt")));
+            Assert.Equal(new[] { "20260501" }, Directory.GetFileSystemEntries(folder).Select(Path.GetFileName));
+        }
+
+        [Fact]
         public async Task Scan_ConnectsAndNamesTheDeviceInTheUtilitySettings()
         {
             await Setting.ReloadAsync<UtilitySetting>();

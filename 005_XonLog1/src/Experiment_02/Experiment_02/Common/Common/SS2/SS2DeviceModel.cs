@@ -242,14 +242,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
                         } //1ファイル保存開始1ファイル保存終了
                         dev.GetSensorDataEnd(handle);
 
-                        if (ProgressBar_Cancelled)
-                        {
-                            break;  //Readprogressbarキャンセル
-                        }
-                        else
-                        {
-                            bReadFinish = true;
-                        }
+                        bReadFinish = !ProgressBar_Cancelled;
                     }
                     catch (Exception e)
                     {
@@ -279,6 +272,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
                     else
                     {
                         if (File.Exists(savePathTemp)) File.Delete(savePathTemp);    //読み込みが完了していないときは削除
+                        if (ProgressBar_Cancelled) break;  //Readprogressbarキャンセル
                     }
                 }
                 if ((LastErrorCode == ERROR_CODE.NO_ERR) && (ErrTimeFileCount > 0))
