@@ -61,8 +61,14 @@ namespace Lanvalor.SS2_Win.Media
     {
         readonly List<TimeSpan> _segmentPositions = new List<TimeSpan>();
         readonly Stopwatch _clock = new Stopwatch();
+        readonly Timer _endTimer;
         TimeSpan _position;
         float _rate = 1.0f;
+
+        public Dx9RenderSession()
+        {
+            _endTimer = new Timer(_ => OnEnd());
+        }
 
         public event EventHandler<SessionReadyEventArgs> SessionReady;
         public event EventHandler<MediaEventEventArgs> SessionClosed;
@@ -98,6 +104,7 @@ namespace Lanvalor.SS2_Win.Media
                 _position = CurrentPosition;
                 _clock.Restart();
                 _rate = value;
+                ScheduleEnd();
                 RateChanged?.Invoke(this, new RateChangedEventArgs { Rate = value });
             }
         }
@@ -154,6 +161,7 @@ namespace Lanvalor.SS2_Win.Media
             _position = CurrentPosition;
             _clock.Restart();
             State = ClockState.Running;
+            ScheduleEnd();
             SessionStarted?.Invoke(this, new MediaEventEventArgs());
         }
 
@@ -175,6 +183,7 @@ namespace Lanvalor.SS2_Win.Media
         {
             _position = position < TotalDuration ? position : TotalDuration;
             _clock.Restart();
+            ScheduleEnd();
             int index = GetSegmentIndex(_position);
             if (index != CurrentSegmentIndex)
             {
@@ -189,6 +198,22 @@ namespace Lanvalor.SS2_Win.Media
             }
         }
 
+        /// <summary>Sets the end timer to the time the running clock takes to reach TotalDuration.</summary>
+        void ScheduleEnd()
+        {
+            var remaining = State == ClockState.Running && _rate > 0 ? TimeSpan.FromTicks((long)((TotalDuration - _position).Ticks / _rate)) : Timeout.InfiniteTimeSpan;
+            _endTimer.Change(remaining, Timeout.InfiniteTimeSpan);
+        }
+
+        /// <summary>The running clock has reached TotalDuration: it stops and the session ends.</summary>
+        void OnEnd()
+        {
+            if (State != ClockState.Running) return;
+            _position = TotalDuration;
+            State = ClockState.Stopped;
+            SessionEnded?.Invoke(this, new MediaEventEventArgs());
+        }
+
         /// <summary>There is no render surface: the action is given IntPtr.Zero.</summary>
         public void UseRenderSurfacePointer(Action<IntPtr> action) => action(IntPtr.Zero);
 
@@ -199,6 +224,7 @@ namespace Lanvalor.SS2_Win.Media
         public void Dispose()
         {
             _clock.Stop();
+            _endTimer.Dispose();
         }
     }
 

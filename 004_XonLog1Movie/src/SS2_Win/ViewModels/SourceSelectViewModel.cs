@@ -334,6 +334,7 @@ namespace Lanvalor.SS2_Win.ViewModels
             // ファイルリストを更新
             var settings = await Setting.LoadAsync<SourceSetting>();
             ItemSize.Value = settings.ThumbnailSize;
+            AllowMultifileSelect.Value = settings.AllowMultifileSelect;
 
             var selectedFiles = ParentViewModel?.Value.Project.Movie.FileNames ?? new string[] { };
             var selectedCount = 0;
