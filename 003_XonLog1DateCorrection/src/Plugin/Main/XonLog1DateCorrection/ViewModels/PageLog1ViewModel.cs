@@ -296,7 +296,8 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
                     {
                         for (int i = 0; i < Log1FileList.Count; ++i)
                         {
-                            var item = Log1FileList[i];
+                            //進める時は後のファイルから、戻す時は前のファイルから移動し、まだ移動していないファイルの名前と重ならないようにする
+                            var item = Log1FileList[RelativeTime > TimeSpan.Zero ? Log1FileList.Count - 1 - i : i];
                             var filepath = item.filepath;
                             var sec = item.sec;
                             var serial = item.device_serial;
@@ -378,7 +379,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
                         if (SS2Util.ParseFileName(Path.GetFileName(oldfiles[i]), out oldfileitem))
                         {
                             oldfileitem.folder = folderpath;
-                            if (oldfileitem.device_serial == serial)
+                            if (oldfileitem.device_serial == serial && oldfileitem.filepath != srcfilepath)
                             {
                                 if (rewriteAsk)
                                 {
@@ -432,19 +433,20 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
         {
             await Task.Run(() =>
             {
+                _UndoList.Reverse();                                                            //後に移動したファイルから戻す
                 foreach (var item in _UndoList)
                 {
                     var backupfile = FileUtil.MakeBackupFilename(item.oldfile);
                     //元ファイルからバックアップファイルの名前を作る。同フォルダにあるなら、同名にリネームする
 
-                    if (File.Exists(backupfile))                                                //同フォルダにバックアップファイルがあるなら
-                    {
-                        File.Move(backupfile, item.oldfile);                                    //バックアップファイルを、元のファイル名に戻す
-                    }
-
                     if (File.Exists(item.newfile))                               //保存場所に新規ファイルがあるなら
                     {
                         File.Delete(item.newfile);                               //新規に保存したファイルを消す
+                    }
+
+                    if (File.Exists(backupfile))                                                //同フォルダにバックアップファイルがあるなら
+                    {
+                        File.Move(backupfile, item.oldfile);                                    //バックアップファイルを、元のファイル名に戻す
                     }
                 }
             });
