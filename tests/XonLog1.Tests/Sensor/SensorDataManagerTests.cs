@@ -114,6 +114,23 @@ namespace XonLog1.Tests.Sensor
         }
 
         [Fact]
+        public void Calibration_TurnsATiltAboutBothAxesOntoZ_AndInterpolatesTheGlevel()
+        {
+            // mounted tilted about x and y; every other record reads 20 % more
+            SensorFiles.Write(_sensorFolder, SerialB, "B-name", MovieStart.AddSeconds(-30), 100, 1200,
+                k => SensorFiles.Values(0.5 * (1 + k % 2 * 0.2), 0.5 * (1 + k % 2 * 0.2), Math.Sqrt(0.5) * (1 + k % 2 * 0.2), 25, 1000, 0));
+            var manager = NewManager();
+            Assert.Equal(SensorDataManager.ERROR_CODE.OK, manager.CreateSensorDataLineAll(_sensorFolder));
+
+            // calibrated at the movie start: the reading at rest points straight down the z axis
+            var rest = manager.GetNearestTimecodeData(0, TimeSpan.Zero).Acceleration;
+            Assert.Equal(0.0, rest.x, 3);
+            Assert.Equal(0.0, rest.y, 3);
+            Assert.Equal(1.0, rest.z, 3);
+            Assert.Equal(1.1, manager.GetNearestTimecodeData(0, TimeSpan.FromMilliseconds(50)).Glevel, 3);
+        }
+
+        [Fact]
         public void LoadSensorDataWithFileNames_LoadsTheFilesAProjectNames()
         {
             string fileA = WriteDeviceA();

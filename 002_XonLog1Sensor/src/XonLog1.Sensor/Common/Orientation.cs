@@ -79,7 +79,7 @@ namespace Lanvalor.SS2_Win.Sensor
             if (System.Math.Sqrt(acc.y * acc.y + acc.z * acc.z) != 0.0f)
             {
                 double pitch = System.Math.Atan2(acc.x, System.Math.Sqrt(acc.y * acc.y + acc.z * acc.z));
-                double roll = System.Math.Atan2(acc.y, System.Math.Sqrt(acc.x * acc.x + acc.z * acc.z));
+                double roll = System.Math.Atan2(acc.y, acc.z);
 
                 double cosX2 = System.Math.Cos(pitch);
                 double sinX2 = System.Math.Sin(pitch);
@@ -87,7 +87,7 @@ namespace Lanvalor.SS2_Win.Sensor
                 double sinY2 = System.Math.Sin(roll);
 
                 this._matrix[0] = cosX2;
-                this._matrix[1] = sinY2 * sinX2;
+                this._matrix[1] = -sinY2 * sinX2;
                 this._matrix[2] = -cosY2 * sinX2;
                 this._matrix[3] = 0.0f;
                 this._matrix[4] = cosY2;

@@ -288,6 +288,7 @@ namespace Lanvalor.SS2_Win.Sensor
             SensorData dist = new SensorData();
             dist = this;
             dist._acc = Math2.lerp(this._acc, sd2._acc, t);
+            dist._glevel = null;
             dist._angle = Math2.lerpAngle(this._angle, sd2._angle, t);
             dist._mag_ball = Math2.lerpAngle(this._mag_ball, sd2._mag_ball, t);
             dist.Acceleration_PeakColorRatio = Math2.lerp(this.Acceleration_PeakColorRatio, sd2.Acceleration_PeakColorRatio, t);
