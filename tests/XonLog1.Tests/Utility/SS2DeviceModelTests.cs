@@ -79,6 +79,11 @@ namespace XonLog1.Tests.Utility
             model.ReadDataToFileCSV(folder);
             Assert.Equal(0, model.SuccessFileCount);
             Assert.InRange(model.SkipFileCount, 2, 3);     // a NODATE name read within the same second is skipped too
+
+            // no recording can be written: the read fails
+            Directory.CreateDirectory(_dir.File("Blocked", "_temp.tmp"));
+            Assert.False(model.ReadDataToFileCSV(_dir.File("Blocked")));
+            Assert.Equal(ERROR_CODE.ERR_EXCEPTION, model.LastErrorCode);
         }
 
         [Fact]

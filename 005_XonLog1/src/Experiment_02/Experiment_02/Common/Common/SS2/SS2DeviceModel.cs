@@ -280,7 +280,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
                     LastErrorCode = ERROR_CODE.ERR_OUT_OF_TIME;     //時間不正が存在したときはエラーメッセージをダイアログ表示させる
                     return false;
                 }
-                return true;
+                return LastErrorCode == ERROR_CODE.NO_ERR;
             }
             catch (Exception e)
             {
