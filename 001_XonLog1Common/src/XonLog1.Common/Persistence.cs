@@ -71,7 +71,7 @@ namespace Lanvalor.SS2_Win.Common
 
             protected override async Task<string> ReadTextAsync(string key)
             {
-                this.LogVerbose("FilePath={FilePath}", _filePath);
+                this.LogVerbose("FilePath={FilePath}", (object)_filePath);
 
                 if (!File.Exists(_filePath)) { return string.Empty; }
 
@@ -80,7 +80,7 @@ namespace Lanvalor.SS2_Win.Common
                 using (var reader = new StreamReader(lz4, _encoding))
                 {
                     string contents = await reader.ReadToEndAsync();
-                    this.LogVerbose("{Contents:l}", contents);
+                    this.LogVerbose("{Contents:l}", (object)contents);
 
                     return contents;
                 }
@@ -88,8 +88,8 @@ namespace Lanvalor.SS2_Win.Common
 
             protected override async Task WriteTextAsync(string key, string contents)
             {
-                this.LogVerbose("FilePath={FilePath}", _filePath);
-                this.LogVerbose("{Contents:l}", contents);
+                this.LogVerbose("FilePath={FilePath}", (object)_filePath);
+                this.LogVerbose("{Contents:l}", (object)contents);
 
                 using (var file = File.Open(_filePath, FileMode.Create, FileAccess.Write, FileShare.None))
                 using (var lz4 = new LZ4Stream(file, CompressionMode.Compress, LZ4StreamFlags.None, 1048576))

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 
 using Lanvalor.SS2_Win.Common;
 using Lanvalor.SS2_Win.Common.Settings;
+using Lanvalor.SS2_Win.Sensor;
 
 using Xunit;
 
@@ -104,12 +105,14 @@ namespace XonLog1.Tests.Common
             {
                 LogUtil.Setup(company, "Product", "test", false);
                 new Logged().LogInformation("Count={Count}", 7);
+                new SensorDataManager().Gps.ConvAltitudeValue(100, "F");
                 LogUtil.Shutdown();
 
                 string[] files = Directory.GetFiles(Path.Combine(root, "Product", "Log"), "test-*.txt");
                 string text = File.ReadAllText(Assert.Single(files));
                 Assert.Contains("=== Application Start ===", text);
                 Assert.Contains("Logged::LogUtil_WritesTheRollingLogFile() Count=7", text);
+                Assert.Contains("GpsModel::ConvAltitudeValue() unknown altitude unit (\"F\")", text);
                 Assert.Contains("=== Application End ===", text);
             }
             finally

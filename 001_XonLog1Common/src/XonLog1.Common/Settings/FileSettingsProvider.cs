@@ -27,7 +27,7 @@ namespace Lanvalor.SS2_Win.Common.Settings
         protected override async Task<string> ReadTextAsync(string key)
         {
             string path = GetPath(key);
-            this.LogVerbose("FilePath={FilePath}", path);
+            this.LogVerbose("FilePath={FilePath}", (object)path);
 
             if (!File.Exists(path)) { return string.Empty; }
 
@@ -40,7 +40,7 @@ namespace Lanvalor.SS2_Win.Common.Settings
         protected override async Task WriteTextAsync(string key, string contents)
         {
             string path = GetPath(key);
-            this.LogVerbose("FilePath={FilePath}", path);
+            this.LogVerbose("FilePath={FilePath}", (object)path);
 
             Directory.CreateDirectory(_folder);
             using (var writer = new StreamWriter(path, false, Encoding.UTF8))

@@ -603,7 +603,7 @@ namespace Lanvalor.SS2_Win.Gps
             {
                 //"M" or "", "Ft"以外
                 if (altitudeUnit != "M" && altitudeUnit != "")
-                    LogUtil.LogError(this, "unknown altitude unit ({0})", altitudeUnit);
+                    LogUtil.LogError(this, "unknown altitude unit ({0})", (object)altitudeUnit);
             }
             else
             {
@@ -611,7 +611,7 @@ namespace Lanvalor.SS2_Win.Gps
                     //メートル /feet変換
                     return 3.28084 * value;
                 else
-                    LogUtil.LogError(this, "unknown altitude unit ({0})", altitudeUnit);
+                    LogUtil.LogError(this, "unknown altitude unit ({0})", (object)altitudeUnit);
             }
             return value;
         }

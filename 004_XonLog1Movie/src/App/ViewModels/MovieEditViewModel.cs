@@ -746,7 +746,7 @@ namespace Lanvalor.SS2_Win.ViewModels
             }
             catch (Exception x)
             {
-                LogUtil.LogError(this, x, "SaveProject failed. FileName={FileName}", dialog.FileName);
+                LogUtil.LogError(this, x, "SaveProject failed. FileName={FileName}", (object)dialog.FileName);
                 this._errorRaised.OnNext(Resources.MovieEdit_SaveProjectError);
             }
             LogUtil.TraceMethodExit(this);
@@ -1120,7 +1120,7 @@ namespace Lanvalor.SS2_Win.ViewModels
             }
             catch (Exception x)
             {
-                LogUtil.LogError(this, x, "Export failed. FileName={FileName}", dialog.FileName);
+                LogUtil.LogError(this, x, "Export failed. FileName={FileName}", (object)dialog.FileName);
                 await controller.CloseAsync();
                 this.ParentViewModel.Value.ProgressState.Value = TaskbarItemProgressState.None;
                 this._errorRaised.OnNext(Resources.MovieEdit_ExportError);
