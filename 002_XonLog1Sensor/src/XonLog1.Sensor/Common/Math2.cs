@@ -11,7 +11,7 @@ namespace Lanvalor.SS2_Win.Sensor{
         {
             return new triaxial(lerpAngle(v1.x, v2.x, t), lerpAngle(v1.y, v2.y, t), lerpAngle(v1.z, v2.z, t));
         }
-        public static double RADIAN = (double)System.Math.PI / 180.0f;
+        public static double RADIAN = System.Math.PI / 180.0f;
         public static double ANGLE360 = 360;
         public static double ANGLE180 = 180;
         public static double normAngle180(double a)

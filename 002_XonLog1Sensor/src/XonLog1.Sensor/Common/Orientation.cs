@@ -81,20 +81,20 @@ namespace Lanvalor.SS2_Win.Sensor
                 double pitch = System.Math.Atan2(acc.x, System.Math.Sqrt(acc.y * acc.y + acc.z * acc.z));
                 double roll = System.Math.Atan2(acc.y, acc.z);
 
-                double cosX2 = System.Math.Cos(pitch);
-                double sinX2 = System.Math.Sin(pitch);
-                double cosY2 = System.Math.Cos(roll);
-                double sinY2 = System.Math.Sin(roll);
+                double cosP = System.Math.Cos(pitch);
+                double sinP = System.Math.Sin(pitch);
+                double cosR = System.Math.Cos(roll);
+                double sinR = System.Math.Sin(roll);
 
-                this._matrix[0] = cosX2;
-                this._matrix[1] = -sinY2 * sinX2;
-                this._matrix[2] = -cosY2 * sinX2;
+                this._matrix[0] = cosP;
+                this._matrix[1] = -sinR * sinP;
+                this._matrix[2] = -cosR * sinP;
                 this._matrix[3] = 0.0f;
-                this._matrix[4] = cosY2;
-                this._matrix[5] = -sinY2;
-                this._matrix[6] = sinX2;
-                this._matrix[7] = sinY2 * cosX2;
-                this._matrix[8] = cosY2 * cosX2;
+                this._matrix[4] = cosR;
+                this._matrix[5] = -sinR;
+                this._matrix[6] = sinP;
+                this._matrix[7] = sinR * cosP;
+                this._matrix[8] = cosR * cosP;
                 if (_sideways)   // 横向き
                 {
                     acc2 = _translate_sideways(acc2);

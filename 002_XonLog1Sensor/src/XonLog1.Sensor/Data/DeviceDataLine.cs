@@ -9,7 +9,7 @@ namespace Lanvalor.SS2_Win.Sensor
     /// </summary>
     public class DeviceDataLine : Common.ILogEnabled
     {
-        public SensorDataManager _SenserDataManager_ref;
+        public SensorDataManager _SensorDataManager_ref;
         static double CORRECTION_FACTOR_DEFAULT = 1.0f;
         public static System.TimeSpan DATA_MARGIN_TIMESPAN = new TimeSpan(0, 2, 0);
         public static System.TimeSpan DATA_MARGIN_TIMESPAN_END = new TimeSpan(0, 10, 0);
@@ -23,7 +23,7 @@ namespace Lanvalor.SS2_Win.Sensor
         public uint delay;
         public uint rec_cnt;
         public double freq { get { return 1000.0 / delay;} }
-        public double delay_per_sec { get { return ((double)delay / (double)1000); } }
+        public double delay_per_sec { get { return delay / 1000.0; } }
         public SensorData[] pSD;
         public Orientation orientation;
         public static double _PeakAcceleration_Threshold;
@@ -39,7 +39,7 @@ namespace Lanvalor.SS2_Win.Sensor
 
         public DeviceDataLine( SensorDataManager sdm ) 
         {
-            this._SenserDataManager_ref = sdm;
+            this._SensorDataManager_ref = sdm;
             this.offset = System.TimeSpan.Zero;
             this._calibrate_angle.Set(0f, 0f, 0f);
             this._calibrationPos = 0;
@@ -79,8 +79,7 @@ namespace Lanvalor.SS2_Win.Sensor
         /// <returns></returns>
         private double _countFromTimeSpan(TimeSpan a)
         {
-            double count = (a + DATA_MARGIN_TIMESPAN - this.offset).TotalMilliseconds/ this.delay;
-            return count;
+            return (a + DATA_MARGIN_TIMESPAN - this.offset).TotalMilliseconds/ this.delay;
         }
 
         
@@ -97,11 +96,11 @@ namespace Lanvalor.SS2_Win.Sensor
             int count2 = count + 1;
             if ( (0<=count) && (count < this.rec_cnt))
             {
-                this.pSD[count]._DevideDataLine_ref = this;
+                this.pSD[count]._DeviceDataLine_ref = this;
                 this._Calc_Angle_Part(count);
                 if (count2 < this.rec_cnt)
                 {
-                    this.pSD[count2]._DevideDataLine_ref = this;
+                    this.pSD[count2]._DeviceDataLine_ref = this;
                     this._Calc_Angle_Part(count2);
                     return this.pSD[count].lerp2(this.pSD[count2], countf - count);
                 }
@@ -111,7 +110,7 @@ namespace Lanvalor.SS2_Win.Sensor
             {
                 Lanvalor.SS2_Win.Common.LogUtil.LogError(this, "Sensor: out of timecode (GetNearestTimecodeData) {timecode} dataindex={count}", elapsedTimeSpan, count, "GetNearestTimecodeData");
                 retval.SetNullData();
-                retval._DevideDataLine_ref = this;
+                retval._DeviceDataLine_ref = this;
                 return retval;
             }
         }
@@ -403,8 +402,7 @@ namespace Lanvalor.SS2_Win.Sensor
                     }
                 }
             }
-            TimeSpan ts = TimeSpan.FromMilliseconds((pos - fixpos) * this.delay);
-            return ts;
+            return TimeSpan.FromMilliseconds((pos - fixpos) * this.delay);
         }
        // ランダムデータ生成
         public void _SetRandomData()

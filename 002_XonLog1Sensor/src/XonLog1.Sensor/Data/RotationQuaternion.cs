@@ -48,8 +48,7 @@ namespace Lanvalor.SS2_Win.Sensor
         }
         public static triaxial ConvertQuaternionEulerian(triaxial src)
         {
-            triaxial dist = new triaxial(0, 0, 0);
-            dist = src.ConvAngleToRadian();
+            triaxial dist = src.ConvAngleToRadian();
             toEulerianAngle(toQuaternion(dist.x, dist.y, dist.z), ref dist.x, ref dist.y, ref dist.z);
             dist = dist.ConvToRadianToAngle();
             return dist;

@@ -57,7 +57,7 @@ namespace Lanvalor.SS2_Win.Sensor
     //*****************************
     public struct SensorData
     {
-        public DeviceDataLine _DevideDataLine_ref;
+        public DeviceDataLine _DeviceDataLine_ref;
 
         public triaxial _acc;//: 加速度 [m/s2]
         public triaxial _rot;//: 角速度 [deg/s]
@@ -113,7 +113,7 @@ namespace Lanvalor.SS2_Win.Sensor
         {
             get
             {
-                return Math.Min(999, this._DevideDataLine_ref.pSD[this._DevideDataLine_ref.rec_cnt - 1].MagnetCounter);
+                return Math.Min(999, this._DeviceDataLine_ref.pSD[this._DeviceDataLine_ref.rec_cnt - 1].MagnetCounter);
             }
         }
         public double MagnetCounterBallAngle  // マグネットカウンタ
@@ -187,7 +187,7 @@ namespace Lanvalor.SS2_Win.Sensor
         {
             get
             {
-                return this._DevideDataLine_ref.orientation.Transrate(this._acc);
+                return this._DeviceDataLine_ref.orientation.Transrate(this._acc);
             }
         }
         public triaxial Acceleration_PeakColorRatio  // PeakColor
@@ -216,8 +216,7 @@ namespace Lanvalor.SS2_Win.Sensor
         {
             get
             {
-                double ret = 0.0f;
-                return ret;
+                return 0.0;
             }
         }
         // capture codeではPeakColor情報がYZ軸で個別フラグになっていたが（drawingの都合かと思われるが）、
@@ -285,8 +284,7 @@ namespace Lanvalor.SS2_Win.Sensor
         /// <returns></returns>
         public SensorData lerp2(SensorData sd2, double t)
         {
-            SensorData dist = new SensorData();
-            dist = this;
+            SensorData dist = this;
             dist._acc = Math2.lerp(this._acc, sd2._acc, t);
             dist._glevel = null;
             dist._angle = Math2.lerpAngle(this._angle, sd2._angle, t);

@@ -27,7 +27,7 @@ namespace Lanvalor.SS2_Win.Gps
         public DateTime _utc;      //UTC日時(mSec)
         public DateTime _dt => _utc.ToLocalTime();
 
-        public GpsModel _GpsMode_ref;//モード 
+        public GpsModel _GpsModel_ref;//GPSモデル
 
         public GpsData()
         {
@@ -50,7 +50,7 @@ namespace Lanvalor.SS2_Win.Gps
                 _altitude = this._altitude,
                 _altitudeUnit = this._altitudeUnit,
                 _routeNo = this._routeNo,
-                _GpsMode_ref = this._GpsMode_ref,
+                _GpsModel_ref = this._GpsModel_ref,
                 _dataNo = this._dataNo,
                 _speed_pk = this._speed_pk,
             };
@@ -63,7 +63,7 @@ namespace Lanvalor.SS2_Win.Gps
             get
             {
                 if (_speed == null ) return 0;//Null値も0
-                return _GpsMode_ref.ConvSpeedValue(_speed.Value);
+                return _GpsModel_ref.ConvSpeedValue(_speed.Value);
             }
         }
 
@@ -71,8 +71,8 @@ namespace Lanvalor.SS2_Win.Gps
         {
             get
             {
-                if (_speed == null ||  _GpsMode_ref.SpeedMax == 0) return 0;//Null値も0
-                double v = _GpsMode_ref.ConvSpeedValue(_speed.Value)/ _GpsMode_ref.SpeedMax;
+                if (_speed == null ||  _GpsModel_ref.SpeedMax == 0) return 0;//Null値も0
+                double v = _GpsModel_ref.ConvSpeedValue(_speed.Value)/ _GpsModel_ref.SpeedMax;
                 if (v > 1) v = 1;
                 return v;
             }
@@ -83,7 +83,7 @@ namespace Lanvalor.SS2_Win.Gps
             {
                 if (_speed_pk == null)
                 {
-                    if (this.Speed >= _GpsMode_ref.PeakSpeed_Threthold) return 1;
+                    if (this.Speed >= _GpsModel_ref.PeakSpeed_Threthold) return 1;
                     return 0;
                 }
                 return _speed_pk.Value;
@@ -98,7 +98,7 @@ namespace Lanvalor.SS2_Win.Gps
             get
             {
                 if (_speed_ph == null) return 0;//Null値も0
-                return  _GpsMode_ref.ConvSpeedValue(_speed_ph.Value);
+                return  _GpsModel_ref.ConvSpeedValue(_speed_ph.Value);
             }
         }
 
@@ -106,8 +106,8 @@ namespace Lanvalor.SS2_Win.Gps
         {
             get
             {
-                if (_speed_ph == null || _GpsMode_ref.SpeedMax == 0) return 0;//Null値も0
-                double v = _GpsMode_ref.ConvSpeedValue(_speed_ph.Value) / _GpsMode_ref.SpeedMax;
+                if (_speed_ph == null || _GpsModel_ref.SpeedMax == 0) return 0;//Null値も0
+                double v = _GpsModel_ref.ConvSpeedValue(_speed_ph.Value) / _GpsModel_ref.SpeedMax;
                 if (v > 1) v = 1;
                 return v;
             }
@@ -118,7 +118,7 @@ namespace Lanvalor.SS2_Win.Gps
             get
             {
                 if (_altitude == null) return 0;//Null値も0
-                return _GpsMode_ref.ConvAltitudeValue(_altitude.Value, _altitudeUnit);
+                return _GpsModel_ref.ConvAltitudeValue(_altitude.Value, _altitudeUnit);
             }
         }
 
@@ -126,13 +126,13 @@ namespace Lanvalor.SS2_Win.Gps
         {
             get
             {
-                if (_altitude == null || _GpsMode_ref.AltitudeMax - _GpsMode_ref.AltitudeMin == 0) return 0;//Null値も0
-                double v = _GpsMode_ref.ConvAltitudeValue(_altitude.Value,_altitudeUnit);
-                if (v <= _GpsMode_ref.AltitudeMin)
+                if (_altitude == null || _GpsModel_ref.AltitudeMax - _GpsModel_ref.AltitudeMin == 0) return 0;//Null値も0
+                double v = _GpsModel_ref.ConvAltitudeValue(_altitude.Value,_altitudeUnit);
+                if (v <= _GpsModel_ref.AltitudeMin)
                     return 0;
-                else if (v >= _GpsMode_ref.AltitudeMax)
+                else if (v >= _GpsModel_ref.AltitudeMax)
                     return 1;
-                return (v-_GpsMode_ref.AltitudeMin) / (_GpsMode_ref.AltitudeMax - _GpsMode_ref.AltitudeMin);
+                return (v-_GpsModel_ref.AltitudeMin) / (_GpsModel_ref.AltitudeMax - _GpsModel_ref.AltitudeMin);
             }
         }
 

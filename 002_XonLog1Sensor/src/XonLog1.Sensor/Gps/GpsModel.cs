@@ -350,23 +350,23 @@ namespace Lanvalor.SS2_Win.Gps
                 InitialCalculation();
 
             double d_num = _fromRecDateTime(posDT, true);
-            int num = (int)d_num;
+            int no = (int)d_num;
 
-            int num2 = num + 1;
-            if (0 <= num && num < _rec_cnt)
+            int nextNo = no + 1;
+            if (0 <= no && no < _rec_cnt)
             {
-                _GD[num]._GpsMode_ref = this;
-                _GD[num]._dataNo = num;
-                if (num2 < _rec_cnt)
+                _GD[no]._GpsModel_ref = this;
+                _GD[no]._dataNo = no;
+                if (nextNo < _rec_cnt)
                 {
-                    _GD[num2]._GpsMode_ref = this;
-                    _GD[num2]._dataNo = num2;
-                    return _GD[num].lerp2(_GD[num2], d_num - num);
+                    _GD[nextNo]._GpsModel_ref = this;
+                    _GD[nextNo]._dataNo = nextNo;
+                    return _GD[no].lerp2(_GD[nextNo], d_num - no);
                 }
                 else
-                    return _GD[num];
+                    return _GD[no];
             }
-            return new GpsData() { _GpsMode_ref = this };
+            return new GpsData() { _GpsModel_ref = this };
         }
         public GpsData GetNearestTimecodeData(TimeSpan position)
         {
