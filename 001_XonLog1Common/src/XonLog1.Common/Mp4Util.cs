@@ -70,8 +70,7 @@ namespace Lanvalor.SS2_Win.Models
           using(var reader = new System.IO.BinaryReader(fs)) {
             SeekToCreationTime(reader);
             var creationData = ReadUInt32BE(reader);
-            var creationTime = new DateTime(1904, 1, 1, 0, 0, 0, 0, DateTimeKind.Utc).AddSeconds((double)creationData);
-            return creationTime;
+            return new DateTime(1904, 1, 1, 0, 0, 0, 0, DateTimeKind.Utc).AddSeconds(creationData);
           }
         }
       }
