@@ -117,7 +117,7 @@ namespace XonLog1.Tests.DateCorrection
 
             File.WriteAllLines(_dir.File("GPS", "MOVI0001.log"), new[] { "$XONREC1,v1.0,1000" });
             Assert.Equal(GpsUtil.RESULT.EMPTY_DATA, GpsUtil.GetRec1GpsDatetime(video, out _));
-            Assert.NotEmpty(GpsUtil.ResultErrprMessage(GpsUtil.RESULT.EMPTY_DATA));
+            Assert.NotEmpty(GpsUtil.ResultErrorMessage(GpsUtil.RESULT.EMPTY_DATA));
         }
     }
 }

@@ -43,10 +43,10 @@ namespace Lanvalor.SS2_Win.DateCorrection.Controls
 
 		private static void OnValueChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
 		{
-			TimePicker _InThis = (TimePicker)obj;
-			_InThis.hour.Text = _timeStr(((TimeSpan)e.NewValue).Hours);
-			_InThis.min.Text = _timeStr(((TimeSpan)e.NewValue).Minutes);
-			_InThis.sec.Text = _timeStr(((TimeSpan)e.NewValue).Seconds);
+			TimePicker picker = (TimePicker)obj;
+			picker.hour.Text = _timeStr(((TimeSpan)e.NewValue).Hours);
+			picker.min.Text = _timeStr(((TimeSpan)e.NewValue).Minutes);
+			picker.sec.Text = _timeStr(((TimeSpan)e.NewValue).Seconds);
 		}
 
 
@@ -96,45 +96,45 @@ namespace Lanvalor.SS2_Win.DateCorrection.Controls
 
 		private static void OnTimeChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
 		{
-			TimePicker _InThis = (TimePicker)obj;
+			TimePicker picker = (TimePicker)obj;
 			int hours = 0;
-			if(int.TryParse(_InThis.Hours, out hours))
+			if(int.TryParse(picker.Hours, out hours))
 			{
 				if(hours > 23)
 				{
-					_InThis.Hours = "23";
+					picker.Hours = "23";
 				}
 				if(hours < 0)
 				{
-					_InThis.Hours = "00";
+					picker.Hours = "00";
 				}
 			}
 			int minutes = 0;
-			if(int.TryParse(_InThis.Minutes, out minutes))
+			if(int.TryParse(picker.Minutes, out minutes))
 			{
 				if(minutes > 59)
 				{
-					_InThis.Minutes = "59";
+					picker.Minutes = "59";
 				}
 				if(minutes < 0)
 				{
-					_InThis.Minutes = "00";
+					picker.Minutes = "00";
 				}
 			}
 			int seconds = 0;
-			if(int.TryParse(_InThis.Seconds, out seconds))
+			if(int.TryParse(picker.Seconds, out seconds))
 			{
 				if(seconds > 59)
 				{
-					_InThis.Seconds = "59";
+					picker.Seconds = "59";
 				}
 				if(seconds < 0)
 				{
-					_InThis.Seconds = "00";
+					picker.Seconds = "00";
 				}
 			}
 			// 入力された時刻をValue (バインド先) へ反映する
-			_InThis.Value = _InThis.Value;
+			picker.Value = picker.Value;
 		}
 
 	}

@@ -20,7 +20,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.Models
             READ_ERROR,
         }
 
-        public static string ResultErrprMessage(RESULT result)
+        public static string ResultErrorMessage(RESULT result)
         {
             switch (result)
             {

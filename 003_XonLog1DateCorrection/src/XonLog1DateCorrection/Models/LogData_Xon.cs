@@ -46,7 +46,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.Models
             try {
                 for (int i = 0; i < files.Length; i++)
                 {
-                    Log1FileItem fi = new Log1FileItem();
+                    Log1FileItem fi;
                     DateTime ct;
                     if (ParseFileName_NoDate(Path.GetFileName(files[i]), out fi)
                         && GetCreatedTimeFromFileHeader(files[i], out ct)) {
@@ -81,7 +81,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.Models
 
             try {
                 for (int i = 0; i < files.Length; i++) {
-                    Log1FileItem fi = new Log1FileItem();
+                    Log1FileItem fi;
                     if (ParseFileName(Path.GetFileName(files[i]), out fi)) {
 
                         fi.folder = dataDirDate;

@@ -198,8 +198,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
             {
                 if (IsCheckUtc.Value)
                     item.dtkind = System.DateTimeKind.Local;
-                var video_stDT = item.createdtime;
-                setRelativeTime(video_stDT);
+                setRelativeTime(item.createdtime);
                 CurrentVideo.Value = item;
                 return true;
             }
@@ -375,7 +374,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
                     string[] oldfiles = Directory.GetFiles(folderpath, searchpath);
                     for (int i = 0; i < oldfiles.Length; ++i)
                     {
-                        Log1FileItem oldfileitem = new Log1FileItem();
+                        Log1FileItem oldfileitem;
                         if (SS2Util.ParseFileName(Path.GetFileName(oldfiles[i]), out oldfileitem))
                         {
                             oldfileitem.folder = folderpath;

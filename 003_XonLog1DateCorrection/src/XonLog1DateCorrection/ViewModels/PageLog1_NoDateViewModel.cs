@@ -158,10 +158,9 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
         public async Task OnSourceDateSelected()
         {
             string saveDir = await XonSaveDirAsync();
-            string dir = saveDir;
 
             var list = await Task.Run(() => {
-                return SS2Util.SearchFiles_NoDate(Search_Date.Value, dir);
+                return SS2Util.SearchFiles_NoDate(Search_Date.Value, saveDir);
             });
 
             Log1FileList.Clear();
@@ -261,7 +260,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
 
                     for (int i = 0; i < files.Length; i++)
                     {
-                        Log1FileItem tmpLog1 = new Log1FileItem();
+                        Log1FileItem tmpLog1;
                         if (SS2Util.ParseFileName(Path.GetFileName(files[i]), out tmpLog1) == true)
                         {
                             tmpLog1.folder = newdir;

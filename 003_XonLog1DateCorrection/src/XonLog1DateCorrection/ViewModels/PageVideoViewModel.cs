@@ -58,7 +58,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
             NewDateTime_TypeAbsolute = new ReactiveProperty<bool>(true).AttachTo(this);
             IsCheckAllFiles = new ReactiveProperty<bool>(true).AttachTo(this);
             CurrentVideo = new ReactiveProperty<VideoItem>().AttachTo(this);
-            CurrentVideo.Subscribe(_ =>{ _bCurrentVideo.Value = CurrentVideo.Value != null ? true : false; });
+            CurrentVideo.Subscribe(_ =>{ _bCurrentVideo.Value = CurrentVideo.Value != null; });
             CurrentVideo.Value = null;
 
             IsCheckUtc = new ReactiveProperty<bool>(true).AttachTo(this);
@@ -143,7 +143,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
 
                 if (res != GpsUtil.RESULT.SUCCESSD)
                 {
-                    MessageBox.Show(GpsUtil.ResultErrprMessage(res));
+                    MessageBox.Show(GpsUtil.ResultErrorMessage(res));
                     return;
                 }
                 SetTimeToControl(gpsdt);
@@ -169,12 +169,11 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
                     dlg.InitialDirectory = saveDir;
                     if (dlg.ShowDialog() == true)
                     {
-                        Log1FileItem fi = new Log1FileItem();
+                        Log1FileItem fi;
                         if (SS2Util.ParseFileName(Path.GetFileName(dlg.FileName), out fi))
                         {
                             fi.folder = ""; 
-                            DateTime dt = fi.stDT;
-                            SetTimeToControl(dt);
+                            SetTimeToControl(fi.stDT);
                         }
                     }
 
@@ -231,7 +230,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
                 rtv = await _ChangeDateTimeVideoOne(CurrentVideo.Value.filepath, RelativeTime );
             }
             if (rtv) {
-                System.Diagnostics.Process.Start(Path.GetDirectoryName(CurrentVideo.Value.filepath)); ;
+                System.Diagnostics.Process.Start(Path.GetDirectoryName(CurrentVideo.Value.filepath));
                 CurrentVideo.Value = null;
             }
             else _Undo();
@@ -330,7 +329,6 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
             {
                 string dirfullpath = Path.GetDirectoryName(srcfilename);
                 string ext = Path.GetExtension(srcfilename);
-                DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(srcfilename));
                 string[] filelist = System.IO.Directory.GetFiles(dirfullpath, "*" + ext);
 
                 try
