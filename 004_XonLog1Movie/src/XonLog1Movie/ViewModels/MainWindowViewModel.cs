@@ -17,7 +17,6 @@ using System.Windows.Markup;
 using System.Windows.Shell;
 using System.Threading.Tasks;
 using Lanvalor.SS2_Win.Common;
-using Lanvalor.SS2_Win.Settings;
 using OxyPlot;
 
 namespace Lanvalor.SS2_Win.ViewModels

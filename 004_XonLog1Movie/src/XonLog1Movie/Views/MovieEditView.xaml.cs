@@ -130,8 +130,8 @@ namespace Lanvalor.SS2_Win.Views
             // プレイヤーの初期化
             if (!ViewModel.IsInitialized)
             {
-                var wih = new WindowInteropHelper(Window.GetWindow(this));
-                ViewModel.Initialize(wih.Handle, VideoD3DImage);
+                var helper = new WindowInteropHelper(Window.GetWindow(this));
+                ViewModel.Initialize(helper.Handle, VideoD3DImage);
                 if (!ViewModel.IsInitialized)
                 {
                     return;
