@@ -253,8 +253,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
 
             public unsafe RecConf GetRecConfig(uint id)
             {
-                RecConf conf;
-                conf = new RecConf();
+                RecConf conf = new RecConf();
                 if (SS2API.ss2_get_rec_conf(GetDevCharPtr(id), ref conf) == 0)
                 {
                     throw new IOException();
@@ -268,8 +267,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
                 if (f == null)
                     throw new IOException();
 
-                SS2_CON c = new SS2_CON(f);
-                return c;
+                return new SS2_CON(f);
             }
 
             public unsafe SensorData GetSensorData(SS2_CON con)

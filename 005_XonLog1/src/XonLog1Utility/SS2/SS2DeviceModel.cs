@@ -28,7 +28,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
         private uint _deviceNo;
         private bool ProgressBar_Cancelled;
 
-        private string _LastErrorExeptionMessage = "";
+        private string _LastErrorExceptionMessage = "";
         //SS2へのアクセスがWPFとは別のスレッドで実施されるため、実行スレッドが異なるとエラーになってしまうため
         //SubjectとSubscribeを使用して、別スレッドからの呼び出しをすることで回避して対応を行っている
 
@@ -60,7 +60,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
                     ErrorMessage = Resources.Commend_Error_NotConnect;
                     break;
                 case ERROR_CODE.ERR_EXCEPTION:
-                    ErrorMessage = _LastErrorExeptionMessage;
+                    ErrorMessage = _LastErrorExceptionMessage;
                     break;
                 default:
                     ErrorMessage = "Error";
@@ -107,7 +107,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
             catch (Exception e)
             {
                 LastErrorCode = ERROR_CODE.ERR_EXCEPTION;
-                _LastErrorExeptionMessage = e.Message;
+                _LastErrorExceptionMessage = e.Message;
             }
 
             return false;
@@ -247,7 +247,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
                     catch (Exception e)
                     {
                         LastErrorCode = ERROR_CODE.ERR_EXCEPTION;
-                        _LastErrorExeptionMessage = e.Message;
+                        _LastErrorExceptionMessage = e.Message;
                     }
                     finally
                     {
@@ -285,7 +285,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
             catch (Exception e)
             {
                 LastErrorCode = ERROR_CODE.ERR_EXCEPTION;
-                _LastErrorExeptionMessage = e.Message;
+                _LastErrorExceptionMessage = e.Message;
             }
             finally
             {
@@ -309,7 +309,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
             catch (Exception e)
             {
                 LastErrorCode = ERROR_CODE.ERR_EXCEPTION;
-                _LastErrorExeptionMessage = e.Message;
+                _LastErrorExceptionMessage = e.Message;
             }
 
             return false;
@@ -334,7 +334,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
             catch (Exception e)
             {
                 LastErrorCode = ERROR_CODE.ERR_EXCEPTION;
-                _LastErrorExeptionMessage = e.Message;
+                _LastErrorExceptionMessage = e.Message;
             }
 
             return false;
@@ -358,7 +358,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
             catch (Exception e)
             {
                 LastErrorCode = ERROR_CODE.ERR_EXCEPTION;
-                _LastErrorExeptionMessage = e.Message;
+                _LastErrorExceptionMessage = e.Message;
             }
 
             return false;
@@ -379,7 +379,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
             catch (Exception e)
             {
                 LastErrorCode = ERROR_CODE.ERR_EXCEPTION;
-                _LastErrorExeptionMessage = e.Message;
+                _LastErrorExceptionMessage = e.Message;
             }
 
             return false;
@@ -401,7 +401,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
             catch (Exception e)
             {
                 LastErrorCode = ERROR_CODE.ERR_EXCEPTION;
-                _LastErrorExeptionMessage = e.Message;
+                _LastErrorExceptionMessage = e.Message;
             }
 
             return false;
@@ -409,8 +409,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
         private SS2.SensorData deviceAxisNormalization(SS2.SensorData sd1)
         {
 
-            SS2.SensorData sd2 = new SS2.SensorData();
-            sd2 = sd1;
+            SS2.SensorData sd2 = sd1;
             sd2.acc_x = sd1.acc_y;
             sd2.acc_y = sd1.acc_x;
             sd2.acc_z = -sd1.acc_z;

@@ -126,7 +126,7 @@ namespace Lanvalor.SS2_Win.Utility.ViewModels
                 {
                     if (!deviceModel.IsConnect())
                     {
-                        _disonnectMessage(false);
+                        _disconnectMessage(false);
 
                         idletimer.Stop();
                         idletimer.Reset();
@@ -164,7 +164,7 @@ namespace Lanvalor.SS2_Win.Utility.ViewModels
             LogUtil.TraceMethodExit(this);
         }
 
-        private void _disonnectMessage(bool bMessageBoxShow = true)
+        private void _disconnectMessage(bool bMessageBoxShow = true)
         {
             _connect.Value = false;
             if(bMessageBoxShow == true)
@@ -225,7 +225,7 @@ namespace Lanvalor.SS2_Win.Utility.ViewModels
         {
             if (deviceModel.IsConnect() == false)
             {
-                _disonnectMessage(true);
+                _disconnectMessage(true);
                 return;
             }
             bool ret;
@@ -284,7 +284,7 @@ namespace Lanvalor.SS2_Win.Utility.ViewModels
             }
             if (deviceModel.IsConnect() == false)
             {
-                _disonnectMessage(true);
+                _disconnectMessage(true);
                 return;
             }
             bool ret = false;
@@ -314,7 +314,7 @@ namespace Lanvalor.SS2_Win.Utility.ViewModels
         {
             if (deviceModel.IsConnect() == false)
             {
-                _disonnectMessage(true);
+                _disconnectMessage(true);
                 return;
             }
             if ( deviceModel.SetTime() == true)
@@ -362,10 +362,10 @@ namespace Lanvalor.SS2_Win.Utility.ViewModels
                     return;
                 }
                
-                vm.IsSamplingRateHigh.Value = (samplingRate == 80? true : false);
-                vm.IsSamplingRateLow.Value = (samplingRate == 1000? true : false);
-                vm.IsMagnetEnableON.Value = (bEnableMagnet? true: false);
-                vm.IsMagnetEnableOFF.Value = (bEnableMagnet ? false : true);
+                vm.IsSamplingRateHigh.Value = (samplingRate == 80);
+                vm.IsSamplingRateLow.Value = (samplingRate == 1000);
+                vm.IsMagnetEnableON.Value = bEnableMagnet;
+                vm.IsMagnetEnableOFF.Value = !bEnableMagnet;
 
                 var result = await DialogHost.Show(new OptionDialog { DataContext = vm }, "RootDialog") as bool?;
 

@@ -19,12 +19,12 @@ namespace Lanvalor.SS2_Win.Utility.ViewModels
         {
             SelectFolderCommand = new ReactiveCommand().AttachTo(this);
             SelectFolderCommand
-                .Subscribe(_ => OnSelectFolder1());
+                .Subscribe(_ => OnSelectFolder());
 
             FolderPath = new ReactiveProperty<string>().AttachTo(this);
         }
 
-        private void OnSelectFolder1()
+        private void OnSelectFolder()
         {
             String folderPath = FileDialog.ShowFolderPicker(IntPtr.Zero, FolderPath.Value);
 
