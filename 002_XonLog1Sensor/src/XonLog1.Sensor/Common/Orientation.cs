@@ -111,7 +111,7 @@ namespace Lanvalor.SS2_Win.Sensor
                 this._bottomways = false;
             }
         }
-        public triaxial Transrate(triaxial src)
+        public triaxial Translate(triaxial src)
         {
             triaxial dst = new triaxial(0.0f,0.0f,0.0f);
             if (_sideways)
@@ -130,7 +130,7 @@ namespace Lanvalor.SS2_Win.Sensor
             }
             return dst;
         }
-        public triaxial Transrate_rot(triaxial src)
+        public triaxial Translate_rot(triaxial src)
         {
             triaxial dst = new triaxial(0.0f, 0.0f, 0.0f);
             if (_sideways)
@@ -147,9 +147,9 @@ namespace Lanvalor.SS2_Win.Sensor
             }
             return dst;
         }
-        public triaxial Transrate_rot_angle(triaxial src, triaxial angle)
+        public triaxial Translate_rot_angle(triaxial src, triaxial angle)
         {
-            triaxial dst = this.Transrate_rot(src);
+            triaxial dst = this.Translate_rot(src);
             var radAngle = angle.y * Math2.RADIAN; 
             dst.x = System.Math.Cos(radAngle) * dst.x;
             return dst;

@@ -330,7 +330,7 @@ namespace Lanvalor.SS2_Win.Sensor
 
                 if ((0.9 < sum) && (sum < 1.1))
                 {
-                    work = this.orientation.Transrate(work);
+                    work = this.orientation.Translate(work);
                     axgt.x = System.Math.Atan2(work.y, System.Math.Sqrt(work.x * work.x + work.z * work.z)) / Math2.RADIAN;
                     axgt.y = System.Math.Atan2(work.x, work.z) / Math2.RADIAN;
                     axgt.z = 0.0f;
@@ -350,7 +350,7 @@ namespace Lanvalor.SS2_Win.Sensor
             {
                 double gt = this.delay_per_sec;
                 int vecno = vector > 0 ? 1 : -1;
-                triaxial work1 = this.orientation.Transrate_rot_angle(this.pSD[i]._rot, this.pSD[i - vecno]._angle);
+                triaxial work1 = this.orientation.Translate_rot_angle(this.pSD[i]._rot, this.pSD[i - vecno]._angle);
                 triaxial work2 = new triaxial(
                     this.pSD[i - vecno]._angle.x + work1.x * gt,
                     this.pSD[i - vecno]._angle.y + work1.y * gt, 0);
@@ -451,7 +451,7 @@ namespace Lanvalor.SS2_Win.Sensor
         public void WriteOrientationDebug(triaxial acc)
         {
             string strData = @"D:\sampleuser\Documents\XONLog1Data" + @"\" + System.DateTime.Now.ToString("yyyyMMdd") + "_Ori.txt";
-            triaxial dst = this.orientation.Transrate(acc);
+            triaxial dst = this.orientation.Translate(acc);
             System.IO.FileStream stream = null;
             System.IO.StreamWriter strw = null;
             try

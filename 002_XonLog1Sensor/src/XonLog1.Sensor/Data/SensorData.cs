@@ -187,7 +187,7 @@ namespace Lanvalor.SS2_Win.Sensor
         {
             get
             {
-                return this._DeviceDataLine_ref.orientation.Transrate(this._acc);
+                return this._DeviceDataLine_ref.orientation.Translate(this._acc);
             }
         }
         public triaxial Acceleration_PeakColorRatio  // PeakColor

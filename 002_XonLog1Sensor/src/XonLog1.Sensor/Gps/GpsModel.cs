@@ -374,9 +374,9 @@ namespace Lanvalor.SS2_Win.Gps
             return GetNearestTimecodeData(pos_dt);
         }
 
-        double _fromRecDateTime(DateTime posision, bool d_flg = false)
+        double _fromRecDateTime(DateTime position, bool d_flg = false)
         {
-            DateTime pos_time_offset = posision - _OffsetTime;
+            DateTime pos_time_offset = position - _OffsetTime;
             DateTime dt_pos = pos_time_offset - (_fileOffsetTime ?? TimeSpan.Zero);
 
             int x0 = 0;

@@ -299,7 +299,7 @@ namespace Lanvalor.SS2_Win.Gps
         /// <summary>
         /// GGAで取得できた、高度をrmcにマージする
         /// </summary>
-        public GpsData GGA_Marge(GpsData org, GpsData gga)
+        public GpsData GGA_Merge(GpsData org, GpsData gga)
         {
             // 値のない分だけ上書きする
             if (!org._lat.HasValue)
@@ -314,7 +314,7 @@ namespace Lanvalor.SS2_Win.Gps
             org._altitudeUnit = gga._altitudeUnit;
             return org;
         }
-        public GpsData RMC_Marge(GpsData org, GpsData rmc)
+        public GpsData RMC_Merge(GpsData org, GpsData rmc)
         {
             // 値のない分だけ上書きする
             if (!org._lat.HasValue)
@@ -455,7 +455,7 @@ namespace Lanvalor.SS2_Win.Gps
                                             {
                                                 if (i >= 0 && gd._utc == _GD[i]._utc)
                                                 {
-                                                    _GD[i] = GGA_Marge(_GD[i], gd);
+                                                    _GD[i] = GGA_Merge(_GD[i], gd);
                                                     break;
                                                 }
                                             }
@@ -484,7 +484,7 @@ namespace Lanvalor.SS2_Win.Gps
                                             {
                                                 if (i >= 0 && gd._utc == _GD[i]._utc)
                                                 {
-                                                    _GD[i] = RMC_Marge(_GD[i], gd);
+                                                    _GD[i] = RMC_Merge(_GD[i], gd);
                                                     break;
                                                 }
                                             }
