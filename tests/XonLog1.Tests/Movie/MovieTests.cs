@@ -70,7 +70,7 @@ namespace XonLog1.Tests.Movie
         [Fact]
         public void SourceItem_AcceptsOnlyUsableMovies()
         {
-            Assert.True(new SourceItem { MediaInfo = Sc1Movie() }.IsVaildSource());
+            Assert.True(new SourceItem { MediaInfo = Sc1Movie() }.IsValidSource());
 
             var broken = new Action<MediaFileInfo>[]
             {
@@ -84,11 +84,11 @@ namespace XonLog1.Tests.Movie
             {
                 var info = Sc1Movie();
                 breakIt(info);
-                Assert.False(new SourceItem { MediaInfo = info }.IsVaildSource());
+                Assert.False(new SourceItem { MediaInfo = info }.IsValidSource());
             }
             var upsideDown = Sc1Movie();
             upsideDown.VideoRotation = 180;
-            Assert.True(new SourceItem { MediaInfo = upsideDown }.IsVaildSource());
+            Assert.True(new SourceItem { MediaInfo = upsideDown }.IsValidSource());
         }
     }
 }

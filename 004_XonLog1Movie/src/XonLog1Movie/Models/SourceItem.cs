@@ -38,7 +38,7 @@ namespace Lanvalor.SS2_Win.Models
     /// 動画ファイルとして利用可能かどうかを返す。
     /// </summary>
     /// <returns>利用可能であれば true</returns>
-    public bool IsVaildSource()
+    public bool IsValidSource()
     {
       if(this.MediaInfo.IsVideoAvailable == false || this.MediaInfo.IsAudioAvailable == false) {
         return false;

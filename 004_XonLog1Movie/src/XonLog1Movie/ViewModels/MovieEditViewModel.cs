@@ -1183,7 +1183,7 @@ namespace Lanvalor.SS2_Win.ViewModels
             var s = w * context.SrcBitmap.Format.BitsPerPixel / 8;
             if (len != s * h)
             {
-                LogUtil.LogWarning<int, uint>(typeof(MovieEditViewModel), "Invalid Buffer Length. Desiered=(Desiered) but Real=(Real).", s * h, len, nameof(DrawOverlayInExport));
+                LogUtil.LogWarning<int, uint>(typeof(MovieEditViewModel), "Invalid Buffer Length. Desired={Desired} but Real={Real}.", s * h, len, nameof(DrawOverlayInExport));
                 return;
             }
             using (new WriteableBitmapLocker(context.SrcBitmap))

@@ -708,9 +708,9 @@ namespace Lanvalor.SS2_Win.ViewModels
                         this.AccelerationX.Value = val.x;
                         this.AccelerationY.Value = val.y;
                         this.AccelerationZ.Value = val.z;
-                        this.AccelerationBarX.Value = AccelationBarRatio(this.AccelerationX.Value);
-                        this.AccelerationBarY.Value = AccelationBarRatio(this.AccelerationY.Value);
-                        this.AccelerationBarZ.Value = AccelationBarRatio(this.AccelerationZ.Value);
+                        this.AccelerationBarX.Value = AccelerationBarRatio(this.AccelerationX.Value);
+                        this.AccelerationBarY.Value = AccelerationBarRatio(this.AccelerationY.Value);
+                        this.AccelerationBarZ.Value = AccelerationBarRatio(this.AccelerationZ.Value);
                         if (this.SensorData.UsePeakAcceleration)
                         {
                             var acval = sd.Acceleration_PeakColorRatio;
@@ -778,7 +778,7 @@ namespace Lanvalor.SS2_Win.ViewModels
             }
         }
 
-        private static double AccelationBarRatio(double value)
+        private static double AccelerationBarRatio(double value)
         {
             if (value <= -15)
                 return -1.0;

@@ -231,7 +231,7 @@ namespace Lanvalor.SS2_Win.ViewModels
                             FileName = Path.GetFileName(filepath),
                             MediaInfo = MediaFoundation.GetMediaFileInfo(filepath)
                         };
-                        if (!item.IsVaildSource())
+                        if (!item.IsValidSource())
                         {
                             throw new InvalidOperationException(string.Format("Invalid Source. Filename={0}", filepath));
                         }
@@ -356,7 +356,7 @@ namespace Lanvalor.SS2_Win.ViewModels
                                 FileName = fi.Name,
                                 MediaInfo = MediaFoundation.GetMediaFileInfo(fi.FullName)
                             };
-                            if (!item.IsVaildSource()) { continue; }
+                            if (!item.IsValidSource()) { continue; }
                             item.ItemStraightDate = Mp4Util.GetCreationTime(item.FullPath);
                             this.LogDebug("Movie Information: FileName={FileName} Mp4Date={Mp4Date} Duration={Duration}", item.FileName, item.ItemStraightDate, item.MediaInfo.Duration);
 
