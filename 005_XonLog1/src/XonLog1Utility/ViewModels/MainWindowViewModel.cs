@@ -244,26 +244,26 @@ namespace Lanvalor.SS2_Win.Utility.ViewModels
 
             if (deviceModel.LastErrorCode == ERROR_CODE.NO_ERR || deviceModel.LastErrorCode == ERROR_CODE.ERR_OUT_OF_TIME)
             {
-                int sucessfilecount = deviceModel.SuccessFileCount;
+                int successfilecount = deviceModel.SuccessFileCount;
                 int timeerrorfilecount = deviceModel.ErrTimeFileCount;
                 int skipcountfilecount = deviceModel.SkipFileCount;
-                if (sucessfilecount == 0 && timeerrorfilecount == 0 && skipcountfilecount > 0)
+                if (successfilecount == 0 && timeerrorfilecount == 0 && skipcountfilecount > 0)
                 {
                     ShowMessageBox_AfterRead(string.Format(Lanvalor.SS2_Win.Utility.Properties.Resources.ReadData_Done_Already));
                 }
-                else if (timeerrorfilecount > 0 && sucessfilecount > 0)
+                else if (timeerrorfilecount > 0 && successfilecount > 0)
                 {
-                    ShowMessageBox_AfterRead(string.Format(Lanvalor.SS2_Win.Utility.Properties.Resources.ReadData_Done_IncludeNoTime, (sucessfilecount + timeerrorfilecount)));
+                    ShowMessageBox_AfterRead(string.Format(Lanvalor.SS2_Win.Utility.Properties.Resources.ReadData_Done_IncludeNoTime, (successfilecount + timeerrorfilecount)));
                 }
-                else if (sucessfilecount > 0)
+                else if (successfilecount > 0)
                 {
-                    ShowMessageBox_AfterRead(string.Format(Lanvalor.SS2_Win.Utility.Properties.Resources.ReadData_Done, sucessfilecount));
+                    ShowMessageBox_AfterRead(string.Format(Lanvalor.SS2_Win.Utility.Properties.Resources.ReadData_Done, successfilecount));
                 }
                 else if (timeerrorfilecount > 0)
                 {
                     ShowMessageBox_AfterRead(string.Format(Lanvalor.SS2_Win.Utility.Properties.Resources.ReadData_Done_NoTime, timeerrorfilecount));
                 }                
-                else if (sucessfilecount == 0 && timeerrorfilecount == 0 && skipcountfilecount == 0)
+                else if (successfilecount == 0 && timeerrorfilecount == 0 && skipcountfilecount == 0)
                 {
                     ShowMessageBox_AfterRead(string.Format(Lanvalor.SS2_Win.Utility.Properties.Resources.ReadData_NoData));
                 }
