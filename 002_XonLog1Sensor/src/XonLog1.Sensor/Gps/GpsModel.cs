@@ -24,7 +24,7 @@ namespace Lanvalor.SS2_Win.Gps
         }
         public struct Route
         {
-            public System.Windows.Rect BaundRect;
+            public System.Windows.Rect BoundRect;
             public System.Windows.Rect DrawRect;
             public System.Collections.Generic.List<Point> Points;
             public System.Windows.Rect DrawingArea;
@@ -204,7 +204,7 @@ namespace Lanvalor.SS2_Win.Gps
         }
         void _clear()
         {
-            _Route.BaundRect = new Rect(0, 0, 0, 0);
+            _Route.BoundRect = new Rect(0, 0, 0, 0);
             _Route.DrawRect = new Rect(0, 0, 0, 0);
             _OffsetTime = TimeSpan.Zero;
             _fileOffsetTime = null;
@@ -336,7 +336,7 @@ namespace Lanvalor.SS2_Win.Gps
             }
             else
             {
-                _Route.BaundRect = new Rect(0, 0, 0, 0);
+                _Route.BoundRect = new Rect(0, 0, 0, 0);
                 _Route.DrawRect = new Rect(0, 0, 0, 0);
                 _Route.DrawingArea = new Rect(0, 0, 0, 0);
                 _OffsetTime = TimeSpan.Zero;
@@ -439,11 +439,11 @@ namespace Lanvalor.SS2_Win.Gps
 
         //--------------------------------
         //  ルートを描画する領域
-        public void SetRouteDrawingArea(Rect baundaryRect)
+        public void SetRouteDrawingArea(Rect boundaryRect)
         {
-            if (baundaryRect != _Route.DrawingArea)
+            if (boundaryRect != _Route.DrawingArea)
             {
-                _Route.DrawingArea = baundaryRect;
+                _Route.DrawingArea = boundaryRect;
                 _calc_done_route = false;
             }
         }
@@ -452,11 +452,11 @@ namespace Lanvalor.SS2_Win.Gps
         private void _Calc_DrawRect()
         {
             Rect rc = new Rect();
-            if (_Route.BaundRect.Height == 0)
+            if (_Route.BoundRect.Height == 0)
             {
                 rc = new Rect(_Route.DrawingArea.X, _Route.DrawingArea.Y, _Route.DrawingArea.Width, 0.0);
             }
-            else if (_Route.BaundRect.Width == 0)
+            else if (_Route.BoundRect.Width == 0)
             {
                 rc = new Rect(_Route.DrawingArea.X, _Route.DrawingArea.Y, 0.0, _Route.DrawingArea.Height);
             }
@@ -464,12 +464,12 @@ namespace Lanvalor.SS2_Win.Gps
             {
                 //横軸の幅を、縦軸に合わせた場合の長さを求める
                 double w1 = _Route.DrawingArea.Width;
-                double h1 = w1 * _Route.BaundRect.Height / _Route.BaundRect.Width;
+                double h1 = w1 * _Route.BoundRect.Height / _Route.BoundRect.Width;
                 if (h1 > _Route.DrawingArea.Height)
                 {
                     //縦軸では足りなかったので、横軸に合わせた場合の、横幅を求める
                     h1 = _Route.DrawingArea.Height;
-                    w1 = h1 * _Route.BaundRect.Width / _Route.BaundRect.Height;
+                    w1 = h1 * _Route.BoundRect.Width / _Route.BoundRect.Height;
                     //横は _DrawingArea の幅いっぱいだが中央合わせ, 縦は _DrawingArea の指定開始位置
                     rc = new Rect(_Route.DrawingArea.X + (_Route.DrawingArea.Width - w1) / 2.0, _Route.DrawingArea.Y, w1, h1);
                 }
@@ -627,7 +627,7 @@ namespace Lanvalor.SS2_Win.Gps
 
             // 経路の領域を算出。緯度は符号を逆に扱う
             Rect route_br = new Rect(0, 0, 0, 0);
-            bool isBaundInited = true;
+            bool isBoundInited = true;
 
             int prevRouteno=0;
             for (int i = in_num; i <= out_num; i++)
@@ -640,10 +640,10 @@ namespace Lanvalor.SS2_Win.Gps
                     var p = new Point(gd._lon.Value, -gd._lat.Value);
                     _Route.Points.Add(p);
                     gd._routeNo = _Route.Points.Count - 1;
-                    if (isBaundInited)
+                    if (isBoundInited)
                     {
                         route_br = new Rect(p, p);
-                        isBaundInited = false;
+                        isBoundInited = false;
                     }
                     else
                         route_br = Rect.Union(route_br, p);
@@ -653,7 +653,7 @@ namespace Lanvalor.SS2_Win.Gps
                 else
                     gd._routeNo = prevRouteno;		//未定義のも上書きする
             }
-            _Route.BaundRect = route_br;
+            _Route.BoundRect = route_br;
         }
 
         public void GetRoute(DateTime playDateTime, out PointCollection poly1, out PointCollection poly2)
@@ -672,12 +672,12 @@ namespace Lanvalor.SS2_Win.Gps
             for (int i = 0; i < count; ++i)
             {
                 Point p = new Point();
-                if (_Route.BaundRect.Width != 0)
-                    p.X = _Route.DrawRect.X + (_Route.Points[i].X - _Route.BaundRect.Left) * _Route.DrawRect.Width / _Route.BaundRect.Width;
+                if (_Route.BoundRect.Width != 0)
+                    p.X = _Route.DrawRect.X + (_Route.Points[i].X - _Route.BoundRect.Left) * _Route.DrawRect.Width / _Route.BoundRect.Width;
                 else
                     p.X = 0;
-                if (_Route.BaundRect.Height != 0)
-                    p.Y = _Route.DrawRect.Y + (_Route.Points[i].Y - _Route.BaundRect.Top) * _Route.DrawRect.Height / _Route.BaundRect.Height;
+                if (_Route.BoundRect.Height != 0)
+                    p.Y = _Route.DrawRect.Y + (_Route.Points[i].Y - _Route.BoundRect.Top) * _Route.DrawRect.Height / _Route.BoundRect.Height;
                 else
                     p.Y = 0;
                 if (routeNo < 0)
@@ -710,12 +710,12 @@ namespace Lanvalor.SS2_Win.Gps
             for (int i = 0; i < count; ++i)
             {
                 Point p = new Point();
-                if (_Route.BaundRect.Width != 0)
-                    p.X = _Route.DrawRect.X + (_Route.Points[i].X - _Route.BaundRect.Left) * _Route.DrawRect.Width / _Route.BaundRect.Width;
+                if (_Route.BoundRect.Width != 0)
+                    p.X = _Route.DrawRect.X + (_Route.Points[i].X - _Route.BoundRect.Left) * _Route.DrawRect.Width / _Route.BoundRect.Width;
                 else
                     p.X = 0;
-                if (_Route.BaundRect.Height != 0)
-                    p.Y = _Route.DrawRect.Y + (_Route.Points[i].Y - _Route.BaundRect.Top) * _Route.DrawRect.Height / _Route.BaundRect.Height;
+                if (_Route.BoundRect.Height != 0)
+                    p.Y = _Route.DrawRect.Y + (_Route.Points[i].Y - _Route.BoundRect.Top) * _Route.DrawRect.Height / _Route.BoundRect.Height;
                 else
                     p.Y = 0;
                 routeAll.Add(p);
