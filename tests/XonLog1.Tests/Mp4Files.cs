@@ -4,15 +4,16 @@ using System.Linq;
 
 namespace XonLog1.Tests
 {
-    /// <summary>Writes a small MP4 container: ftyp, mdat, moov/mvhd (version 0) with the given creation time.</summary>
+    /// <summary>Writes a small MP4 container: ftyp, mdat, moov/mvhd (version 0, or 1 with 64-bit times) with the given creation time.</summary>
     static class Mp4Files
     {
         public const int CreationTimeOffset = 16 + 12 + 8 + 8 + 4;
 
-        public static void Write(string path, DateTime creationUtc)
+        public static void Write(string path, DateTime creationUtc, byte version = 0)
         {
-            uint seconds = (uint)(creationUtc - new DateTime(1904, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
-            var mvhd = Atom("mvhd", new byte[4].Concat(BigEndian(seconds)).Concat(BigEndian(seconds)).Concat(BigEndian(1000)).Concat(BigEndian(5000)).ToArray());
+            ulong seconds = (ulong)(creationUtc - new DateTime(1904, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+            byte[] Time(ulong v) => version == 1 ? BigEndian((uint)(v >> 32)).Concat(BigEndian((uint)v)).ToArray() : BigEndian((uint)v);
+            var mvhd = Atom("mvhd", new byte[] { version, 0, 0, 0 }.Concat(Time(seconds)).Concat(Time(seconds)).Concat(BigEndian(1000)).Concat(Time(5000)).ToArray());
             var bytes = Atom("ftyp", System.Text.Encoding.ASCII.GetBytes("isom").Concat(new byte[4]).ToArray())
                 .Concat(Atom("mdat", new byte[] { 1, 2, 3, 4 }))
                 .Concat(Atom("moov", mvhd));

@@ -43,8 +43,8 @@ namespace Lanvalor.SS2_Win.Models
       }
     }
 
-    // moov/mvhd の作成日時 (バージョン・フラグの4バイトの後) へ移動します。
-    private static void SeekToCreationTime(System.IO.BinaryReader reader)
+    // moov/mvhd の作成日時 (バージョン・フラグの4バイトの後) へ移動し、バージョン (1 なら日時は64ビット) を返します。
+    private static byte SeekToCreationTime(System.IO.BinaryReader reader)
     {
       SeekToAtom(reader, AtomType_Movie);
       SeekToAtom(reader, AtomType_MovieHeader);
@@ -52,6 +52,7 @@ namespace Lanvalor.SS2_Win.Models
       if(bytes.Length != 4) {
         throw new System.IO.EndOfStreamException();
       }
+      return bytes[0];
     }
 
     /// <summary>
@@ -68,8 +69,7 @@ namespace Lanvalor.SS2_Win.Models
       try {
         using(var fs = System.IO.File.Open(filepath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read)) {
           using(var reader = new System.IO.BinaryReader(fs)) {
-            SeekToCreationTime(reader);
-            var creationData = ReadUInt32BE(reader);
+            var creationData = SeekToCreationTime(reader) == 1 ? ((UInt64)ReadUInt32BE(reader) << 32) | ReadUInt32BE(reader) : ReadUInt32BE(reader);
             return new DateTime(1904, 1, 1, 0, 0, 0, 0, DateTimeKind.Utc).AddSeconds(creationData);
           }
         }
@@ -92,12 +92,12 @@ namespace Lanvalor.SS2_Win.Models
       #endregion
 
       var utc = creationTime.Kind == DateTimeKind.Local ? creationTime.ToUniversalTime() : creationTime;
-      var seconds = (UInt32)(utc - new DateTime(1904, 1, 1, 0, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+      var seconds = (UInt64)(utc - new DateTime(1904, 1, 1, 0, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
       try {
         using(var fs = System.IO.File.Open(filepath, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read)) {
           using(var reader = new System.IO.BinaryReader(fs)) {
-            SeekToCreationTime(reader);
-            fs.Write(new[] { (byte)(seconds >> 24), (byte)(seconds >> 16), (byte)(seconds >> 8), (byte)seconds }, 0, 4);
+            var size = SeekToCreationTime(reader) == 1 ? 8 : 4;
+            fs.Write(new[] { (byte)(seconds >> 56), (byte)(seconds >> 48), (byte)(seconds >> 40), (byte)(seconds >> 32), (byte)(seconds >> 24), (byte)(seconds >> 16), (byte)(seconds >> 8), (byte)seconds }, 8 - size, size);
           }
         }
       }

@@ -59,6 +59,15 @@ namespace XonLog1.Tests.DateCorrection
             Assert.All(Enumerable.Range(0, before.Length).Where(i => before[i] != after[i]),
                 i => Assert.InRange(i, Mp4Files.CreationTimeOffset, Mp4Files.CreationTimeOffset + 3));
 
+            Mp4Files.Write(movie, recorded, 1);
+            before = File.ReadAllBytes(movie);
+            Assert.Equal(recorded, Mp4Util.GetCreationTime(movie));
+            Mp4Util.SetCreationTime(movie, recorded.AddHours(9));
+            Assert.Equal(recorded.AddHours(9), Mp4Util.GetCreationTime(movie));
+            after = File.ReadAllBytes(movie);
+            Assert.All(Enumerable.Range(0, before.Length).Where(i => before[i] != after[i]),
+                i => Assert.InRange(i, Mp4Files.CreationTimeOffset, Mp4Files.CreationTimeOffset + 7));
+
             File.WriteAllBytes(movie, new byte[] { 0, 0, 0, 8, (byte)'f', (byte)'r', (byte)'e', (byte)'e' });
             Assert.Throws<EndOfStreamException>(() => Mp4Util.GetCreationTime(movie));
         }
