@@ -64,11 +64,13 @@ namespace XonLog1.Tests.Sensor
             WriteDeviceA();
             WriteDeviceB();
             SensorFiles.Write(_sensorFolder, SerialB, "B-name", MovieStart.AddDays(-2), 100, 100, k => SensorFiles.Values(0, 0, 1, 0, 0, 0));
+            // starts inside the movie and ends with it
+            SensorFiles.Write(_sensorFolder, SerialA, "A-name", MovieStart.AddSeconds(10), 100, 500, k => SensorFiles.Values(0, 0, 1, 0, 0, 0));
 
             var search = new SearchSensorDataFileList();
             Assert.True(search.SearchFiles(MovieStart, MovieStart + MovieLength, _sensorFolder));
 
-            Assert.Equal(2, search.FoundFileItemList.Count);
+            Assert.Equal(3, search.FoundFileItemList.Count);
             Assert.Equal(new[] { SerialA, SerialB }, search.FoundDeviceNameList.OrderBy(s => s));
             Assert.False(search.SearchFiles(MovieStart, MovieStart + MovieLength, _dir.File("none")));
         }
@@ -111,6 +113,10 @@ namespace XonLog1.Tests.Sensor
             manager.SetStartTimeOffset(a, TimeSpan.FromSeconds(1));
             Assert.Equal(9.0, manager.GetNearestTimecodeData(a, TimeSpan.FromSeconds(31)).Temperature, 3);
             Assert.Equal(TimeSpan.FromSeconds(1), manager.GetStartTimeOffset(a));
+
+            // the calibration point now lies before the loaded data: it stays where it was
+            manager.SetStartTimeOffset(a, TimeSpan.FromMinutes(3));
+            Assert.Equal(8.0, manager.GetNearestTimecodeData(a, TimeSpan.FromSeconds(200)).Temperature, 3);
         }
 
         [Fact]
@@ -127,7 +133,10 @@ namespace XonLog1.Tests.Sensor
             Assert.Equal(0.0, rest.x, 3);
             Assert.Equal(0.0, rest.y, 3);
             Assert.Equal(1.0, rest.z, 3);
-            Assert.Equal(1.1, manager.GetNearestTimecodeData(0, TimeSpan.FromMilliseconds(50)).Glevel, 3);
+            var between = manager.GetNearestTimecodeData(0, TimeSpan.FromMilliseconds(50));
+            Assert.Equal(1.1, between.Glevel, 3);
+            between.SetNullData();
+            Assert.Equal(0.0, between.Glevel, 3);
         }
 
         [Fact]

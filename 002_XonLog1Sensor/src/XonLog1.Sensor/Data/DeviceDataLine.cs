@@ -237,6 +237,10 @@ namespace Lanvalor.SS2_Win.Sensor
                     }
                 }
             }
+            if (count_tmp < 0 || this.rec_cnt <= count_tmp)
+            {
+                return;
+            }
             this._calibrationPos = (int)count_tmp;
             if (pSD[this._calibrationPos].IsNullData)
             {
@@ -426,23 +430,23 @@ namespace Lanvalor.SS2_Win.Sensor
                 {
                     rad = 0.0f;
                 }
-                pSD[count]._acc.x = rnd.Next(-30, 30) / 10;
-                pSD[count]._acc.y = rnd.Next(-30, 30) / 10;
-                pSD[count]._acc.z = rnd.Next(-30, 30) / 10;
-                pSD[count]._rot.x = rnd.Next(-30, 30) / 10;
-                pSD[count]._rot.y = rnd.Next(-30, 30) / 10;
-                pSD[count]._rot.z = rnd.Next(-30, 30) / 10;
-                pSD[count]._deg = rnd.Next(270, 300) / 10;
-                pSD[count]._hmd = rnd.Next(10000, 10130) / 10;
+                pSD[count]._acc.x = rnd.Next(-30, 30) / 10.0f;
+                pSD[count]._acc.y = rnd.Next(-30, 30) / 10.0f;
+                pSD[count]._acc.z = rnd.Next(-30, 30) / 10.0f;
+                pSD[count]._rot.x = rnd.Next(-30, 30) / 10.0f;
+                pSD[count]._rot.y = rnd.Next(-30, 30) / 10.0f;
+                pSD[count]._rot.z = rnd.Next(-30, 30) / 10.0f;
+                pSD[count]._deg = rnd.Next(270, 300) / 10.0f;
+                pSD[count]._hmd = rnd.Next(10000, 10130) / 10.0f;
                 pSD[count]._mag_sw_byte = (byte)(onoff ? 1 : 0);
                 pSD[count]._mag_cnt = (ushort)rnd.Next(2, 10);
                 pSD[count]._angle.x = rad;
                 pSD[count]._angle.y = rad;
                 pSD[count]._angle.z = rad;
 
-                pSD[count]._acc.x = rnd.Next(0, 100) / 10;
-                pSD[count]._acc.y = rnd.Next(0, 100) / 10;
-                pSD[count]._acc.z = rnd.Next(0, 100) / 10;
+                pSD[count]._acc.x = rnd.Next(0, 100) / 10.0f;
+                pSD[count]._acc.y = rnd.Next(0, 100) / 10.0f;
+                pSD[count]._acc.z = rnd.Next(0, 100) / 10.0f;
                 pSD[count]._mag_cnt_on = mag_cnt_on;
                 pSD[count]._mag_rpm = rnd.Next(80, 100);
                 pSD[count]._mag_ball = rad;

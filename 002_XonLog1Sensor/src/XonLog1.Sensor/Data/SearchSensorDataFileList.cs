@@ -36,7 +36,7 @@ namespace Lanvalor.SS2_Win.Sensor
                             if ((movieStartDT >= a.stDT && movieStartDT < a.edDT) ||
                                     (movieEndDT >= a.stDT && movieEndDT < a.edDT) ||
                                     (movieStartDT >= a.stDT && movieEndDT < a.edDT) ||
-                                    (a.stDT >= movieStartDT && a.edDT < movieEndDT)
+                                    (a.stDT >= movieStartDT && a.edDT <= movieEndDT)
                                     )
                             {
                                 this.FoundFileItemList.Add(a);

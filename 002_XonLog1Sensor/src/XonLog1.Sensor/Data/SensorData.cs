@@ -272,6 +272,7 @@ namespace Lanvalor.SS2_Win.Sensor
             this._mag_cnt_on = 0;
             this._mag_rpm = 0;
             this._mag_ball = 0;
+            this._glevel = null;
             this._acc_pk = null;
             this._angle_pk = null;
             this.w_calc_done = 0;

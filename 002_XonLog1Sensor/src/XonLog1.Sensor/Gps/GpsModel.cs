@@ -812,7 +812,7 @@ namespace Lanvalor.SS2_Win.Gps
 
         public bool WriteDebugFile()
         {
-            string debugFilePath = @"D:\user\Documents\XONLog1Data" + @"\" + DateTime.Now.ToString("yyyyMMdd_hhmmss") + "_G.txt";
+            string debugFilePath = @"D:\user\Documents\XONLog1Data" + @"\" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_G.txt";
             FileStream s = null;
             StreamWriter wSW = null;
             try
@@ -830,7 +830,7 @@ namespace Lanvalor.SS2_Win.Gps
                     }
                     wSW.WriteLine(string.Format("[{0}],{1},{2},{3},{4},{5:F3},{6},{7},{8}",
                         i,
-                        _GD[i]._dt.ToString("yy/MM/dd hh:mm:ss.hhh"),
+                        _GD[i]._dt.ToString("yy/MM/dd HH:mm:ss.fff"),
                         _GD[i]._speed,
                         _GD[i]._lat,
                         _GD[i]._lon,
