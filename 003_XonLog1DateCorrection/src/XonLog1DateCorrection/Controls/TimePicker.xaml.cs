@@ -91,7 +91,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.Controls
 			{
 				return "00";
 			}
-			return time.ToString("##");
+			return time.ToString("00");
 		}
 
 		private static void OnTimeChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)

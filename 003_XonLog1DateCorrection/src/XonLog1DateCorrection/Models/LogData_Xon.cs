@@ -53,6 +53,7 @@ namespace Lanvalor.SS2_Win.DateCorrection.Models
 
                         fi.folder = dataDirDate;
                         fi.stDT = ct;
+                        fi.edDT = ct.AddSeconds(fi.sec_length);
                         items.Add(fi);
                     }
                 }

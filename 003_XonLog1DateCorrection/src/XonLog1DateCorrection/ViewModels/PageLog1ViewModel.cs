@@ -430,25 +430,34 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
         /// </summary>
         private async void _Undo()
         {
-            await Task.Run(() =>
+            try
             {
-                _UndoList.Reverse();                                                            //後に移動したファイルから戻す
-                foreach (var item in _UndoList)
+                await Task.Run(() =>
                 {
-                    var backupfile = FileUtil.MakeBackupFilename(item.oldfile);
-                    //元ファイルからバックアップファイルの名前を作る。同フォルダにあるなら、同名にリネームする
-
-                    if (File.Exists(item.newfile))                               //保存場所に新規ファイルがあるなら
+                    _UndoList.Reverse();                                                            //後に移動したファイルから戻す
+                    foreach (var item in _UndoList)
                     {
-                        File.Delete(item.newfile);                               //新規に保存したファイルを消す
-                    }
+                        var backupfile = FileUtil.MakeBackupFilename(item.oldfile);
+                        //元ファイルからバックアップファイルの名前を作る。同フォルダにあるなら、同名にリネームする
 
-                    if (File.Exists(backupfile))                                                //同フォルダにバックアップファイルがあるなら
-                    {
-                        File.Move(backupfile, item.oldfile);                                    //バックアップファイルを、元のファイル名に戻す
+                        if (File.Exists(item.newfile))                               //保存場所に新規ファイルがあるなら
+                        {
+                            File.Delete(item.newfile);                               //新規に保存したファイルを消す
+                        }
+
+                        if (File.Exists(backupfile))                                                //同フォルダにバックアップファイルがあるなら
+                        {
+                            File.Move(backupfile, item.oldfile);                                    //バックアップファイルを、元のファイル名に戻す
+                        }
                     }
-                }
-            });
+                });
+            }
+            catch (Exception ex)
+            {
+                _UndoList.Reverse();                                                            //次の Undo も後に移動したファイルから戻す
+                MessageBox.Show(ex.Message);
+                return;
+            }
 
             _UndoList.Clear();
             _bUndo.OnNext(false);

@@ -312,21 +312,29 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
         /// </summary>
         private async void _Undo()
         {
-            await Task.Run(() => {
-                    foreach (UndoItem v in _UndoList)
-                    {
-                        string tmpfile = FileUtil.MakeBackupFilename(v.oldfile);
-                        if (File.Exists(tmpfile) == true)
+            try
+            {
+                await Task.Run(() => {
+                        foreach (UndoItem v in _UndoList)
                         {
-                            File.Move(tmpfile, v.oldfile);
-                        }
+                            string tmpfile = FileUtil.MakeBackupFilename(v.oldfile);
+                            if (File.Exists(tmpfile) == true)
+                            {
+                                File.Move(tmpfile, v.oldfile);
+                            }
 
-                        if (File.Exists(v.newfile))
-                        {
-                            File.Delete(v.newfile);
+                            if (File.Exists(v.newfile))
+                            {
+                                File.Delete(v.newfile);
+                            }
                         }
-                    }
-            });
+                });
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                return;
+            }
 
             _UndoList.Clear();
             _bUndo.OnNext(false);

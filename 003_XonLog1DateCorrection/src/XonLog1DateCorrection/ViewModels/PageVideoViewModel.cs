@@ -358,20 +358,28 @@ namespace Lanvalor.SS2_Win.DateCorrection.ViewModels
 
         private async void _Undo()
         {
-            await Task.Run(() =>
+            try
             {
-                foreach (String srcFilename in _UndoList)
+                await Task.Run(() =>
                 {
-                    string backdir = Path.Combine(Path.GetDirectoryName(srcFilename), "back");
-                    string backfile = Path.GetFileName(srcFilename);
-                    string backfilename = Path.Combine(backdir, backfile);
-                    if (File.Exists(backfilename))
+                    foreach (String srcFilename in _UndoList)
                     {
-                        DateTime dt = Mp4Util.GetCreationTime(backfilename);
-                        Mp4Util.SetCreationTime(srcFilename, dt);
+                        string backdir = Path.Combine(Path.GetDirectoryName(srcFilename), "back");
+                        string backfile = Path.GetFileName(srcFilename);
+                        string backfilename = Path.Combine(backdir, backfile);
+                        if (File.Exists(backfilename))
+                        {
+                            DateTime dt = Mp4Util.GetCreationTime(backfilename);
+                            Mp4Util.SetCreationTime(srcFilename, dt);
+                        }
                     }
-                }
-            });
+                });
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show(e.Message);
+                return;
+            }
             _UndoList.Clear();
             this._bUndo.OnNext(false);
             if (CurrentVideo.Value != null)
