@@ -71,9 +71,9 @@ namespace Lanvalor.SS2_Win.Controls
     /// <inheritdoc/>
     public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
     {
-      double angle = Math.Sin((Math.PI * (double)value) / 180);
       double mul = System.Convert.ToDouble(parameter, System.Globalization.CultureInfo.InvariantCulture);
-      return angle / mul;
+      double angle = Math.Asin((double)value / mul);
+      return angle * 180 / Math.PI;
     }
   }
 

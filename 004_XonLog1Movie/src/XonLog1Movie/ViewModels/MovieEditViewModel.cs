@@ -926,6 +926,11 @@ namespace Lanvalor.SS2_Win.ViewModels
                 ForceUpdateCurrentPosition();
                 _seekProcessingSemaphore.Release();
             }
+            // 処理中に届いて待ち行列に残ったシーク
+            if (_nextSeekPosition.TryGetAndClear(ref newpos))
+            {
+                await RequestSeek(newpos);
+            }
         }
 
         private async Task ProcessSeek(TimeSpan pos)

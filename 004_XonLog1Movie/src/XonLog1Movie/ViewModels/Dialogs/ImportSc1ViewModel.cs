@@ -123,7 +123,8 @@ namespace Lanvalor.SS2_Win.ViewModels.Dialogs
                 return false;
             }
             if (!CheckImport(importPath) ||
-                importPath.StartsWith(sc1Path))
+                (Path.GetFullPath(importPath) + Path.DirectorySeparatorChar).StartsWith(
+                    Path.GetFullPath(sc1Path).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
             {
                 FolderErrorMessage.Value = Properties.Resources.ImportSc1_ImportFolderError;
                 return false;
