@@ -188,6 +188,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
                     FileStream fs = null;
                     StreamWriter sw = null;
                     bool bReadFinish = false;
+                    SS2.Device.SS2_CON handle = null;
 
                     try
                     {
@@ -208,7 +209,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
                         TimeSpan nexttime = TimeSpan.FromMilliseconds(0);
 
                         //データ行
-                        SS2.Device.SS2_CON handle = dev.GetSensorDataInit(_deviceNo, (byte)m);
+                        handle = dev.GetSensorDataInit(_deviceNo, (byte)m);
                         for (int l = 0; l < mdArray[m].rec_cnt; l++)
                         {
                             if (ProgressBar_Cancelled)
@@ -240,7 +241,6 @@ namespace Lanvalor.SS2_Win.Utility.SS2
                             _ProgressBar_Value.OnNext((int)curPos);
 
                         } //1ファイル保存開始1ファイル保存終了
-                        dev.GetSensorDataEnd(handle);
 
                         bReadFinish = !ProgressBar_Cancelled;
                     }
@@ -251,6 +251,7 @@ namespace Lanvalor.SS2_Win.Utility.SS2
                     }
                     finally
                     {
+                        if (null != handle) dev.GetSensorDataEnd(handle);
                         if (null != sw) sw.Close();
                         if (null != fs) fs.Close();
                     }
